@@ -1,0 +1,8 @@
+namespace IxneTro 
+{
+	public enum MeshLoadOperationSortOrder 
+	{
+		Descending = 0,
+		Ascending = 1
+	}
+}

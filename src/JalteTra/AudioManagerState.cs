@@ -1,0 +1,8 @@
+namespace JalteTra 
+{
+	public enum AudioManagerState
+	{
+		Unknown = 0,
+		Quit = 1
+	}
+}

@@ -1,0 +1,7 @@
+namespace MelvoRo
+{
+	public interface IMeshAnimatorSource 
+	{ 
+		MeshAnimation Animation { get; }
+	}
+}

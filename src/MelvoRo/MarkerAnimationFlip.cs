@@ -1,0 +1,9 @@
+namespace MelvoRo
+{
+	public enum MarkerAnimationFlip
+	{
+		None = 0,
+		Horizontal = 1,
+		Vertical = 2
+	}
+}

@@ -1,0 +1,8 @@
+namespace MelvoRo
+{
+	public enum MeshAnimatorDirection 
+	{
+		Forward = 0,
+		Reverse = 1
+	}
+}

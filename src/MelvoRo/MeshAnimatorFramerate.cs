@@ -1,0 +1,8 @@
+namespace MelvoRo
+{
+	public enum MeshAnimatorFramerate 
+	{
+		Variable = 0,
+		Fixed = 1
+	}
+}

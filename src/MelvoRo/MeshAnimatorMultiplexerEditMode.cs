@@ -1,0 +1,8 @@
+namespace MelvoRo
+{
+	public enum MeshAnimatorMultiplexerEditMode
+	{
+		Animator = 0,
+		Everything = 1
+	}
+}

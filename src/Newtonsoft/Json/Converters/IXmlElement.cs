@@ -1,0 +1,8 @@
+namespace Newtonsoft.Json.Converters
+{
+    internal interface IXmlElement : IXmlNode
+    {
+        void SetAttributeNode(IXmlNode attribute);
+        string GetPrefixOfNamespace(string namespaceURI);
+    }
+}

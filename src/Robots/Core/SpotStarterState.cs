@@ -1,0 +1,7 @@
+namespace Robots.Core {
+    public enum SpotStarterState {
+        Unknown = 0,
+        Start = 1,
+        Complete = 2
+    }
+}

@@ -1,0 +1,8 @@
+namespace Robots.MusicActivity {
+    public enum InstrumentState {
+        Available,
+        MovingIn,
+        MovingOut,
+		PlayingSound,
+	}
+}

@@ -1,0 +1,8 @@
+namespace Robots.MusicActivity {
+    public enum ScreenEdge {
+        Left,
+        Right,
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,6 @@
+namespace Robots.MusicActivity {
+    public enum SquishAxis {
+        x,
+        y
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+ 
+namespace Robots.Pinata
+{
+	/// <summary>
+	/// Marker component found by type to locate the left balloon spawn point.
+	/// </summary>
+	public class Find_BalloonSpawnPosLeft : MonoBehaviour
+	{
+		
+		private Transform m_Transform = null;
+		
+		public Transform Transform { get { m_Transform = m_Transform ?? GetComponent<Transform>(); return m_Transform; } }
+		
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Robots.Pinata
+{
+	/// <summary>
+	/// Marker component found by type to locate the right balloon spawn point.
+	/// </summary>
+	public class Find_BalloonSpawnPosRight : MonoBehaviour
+	{
+		
+		private Transform m_Transform = null;
+		
+		public Transform Transform { get { m_Transform = m_Transform ?? GetComponent<Transform>(); return m_Transform; } }
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Robots.Pinata
+{
+	/// <summary>
+	/// Marker component found by type to locate the piñata game's root object.
+	/// </summary>
+	public class Find_PinataGameRootObject : MonoBehaviour
+	{
+		private Transform m_Transform = null;
+		
+		public Transform Transform { get { m_Transform = m_Transform ?? GetComponent<Transform>(); return m_Transform; } }	
+	}
+}

@@ -1,0 +1,9 @@
+using TalveLio;
+using UnityEngine;
+
+namespace Robots.Robot
+{
+    public class Claw : MotorizedPart
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Robots.Robot
+{
+    public interface ITorsoSkinObserver
+    {
+        void OnGrabTorsoSkin(TorsoSkin skin);
+        void OnReleaseTorsoSkin(TorsoSkin skin);
+        void OnDiscardTorsoSkin(TorsoSkin skin);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Robots.Robot 
+{
+	public enum SequencerTriggerMode
+	{
+		TouchDown			= 0,
+		TouchUp				= 1,
+		Tap					= 2
+	}
+}

@@ -1,0 +1,10 @@
+using TalveLio;
+using UnityEngine;
+
+namespace Robots.Sparkles
+{
+    /// <summary>
+    /// Pool of Sparkle components for SparkleEmitter.
+    /// </summary>
+    public class SparklePool : AbstractComponentPool<Sparkle> { }
+}

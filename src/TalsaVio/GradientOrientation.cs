@@ -1,0 +1,8 @@
+namespace TalsaVio 
+{
+	public enum GradientOrientation
+	{
+		Horizontal = 0,
+		Vertical = 1
+	}
+}
