@@ -1,0 +1,8 @@
+using System;
+
+namespace Newtonsoft.Json.ObservableSupport
+{
+    public class AddingNewEventArgs : EventArgs
+    {
+    }
+}
