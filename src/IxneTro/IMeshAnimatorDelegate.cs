@@ -1,3 +1,5 @@
+using MelvoRo;
+
 namespace IxneTro 
 {
 	public interface IMeshAnimatorDelegate 

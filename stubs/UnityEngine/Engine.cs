@@ -49,9 +49,6 @@ namespace UnityEngine
         private static readonly Dictionary<Type, int> s_Orders = new Dictionary<Type, int>();
         private static int s_Suspend;
 
-        /// <summary>Called after LateUpdate each frame: the 2D physics step.</summary>
-        internal static Action PhysicsStep;
-
         internal static int Frame;
 
         #region Registry
@@ -661,7 +658,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in OrderedBehaviours())
                 if (b.m_OnEnableCalled && b.m_Started && !b.m_Destroyed) SendMessage(b, "LateUpdate");
 
-            if (PhysicsStep != null) PhysicsStep();
+            Physics2D.Step();
 
             foreach (PendingDestroy d in s_Destroys.ToArray())
             {
@@ -714,6 +711,7 @@ namespace UnityEngine
             s_BuildContext.Clear();
             s_Suspend = 0;
             Frame = 0;
+            Physics2D.Reset();
         }
 
         #endregion

@@ -1,6 +1,6 @@
 using UnityEngine;
 using TalveLio;
-using SagoTouch;
+using CalterelTouch;
 using Robots.Utils;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using JalteTra;
-using SagoTouch;
-using Touch = SagoTouch.Touch;
+using CalterelTouch;
+using Touch = CalterelTouch.Touch;
 
 namespace Robots.ChooseTorso
 {

@@ -28,9 +28,9 @@ namespace Robots.Core
         // frameCount is incremented before use, so t runs from 1/180 to exactly 1 and the last
         // frame lands on the end marker.
         var t = frameCount / durationInFrames;
-        Vector3 cameraPosition = SagoEasing.Quadratic.EaseInOut(startMarker.CameraPosition, endMarker.CameraPosition, t);
+        Vector3 cameraPosition = CalterelEasing.Quadratic.EaseInOut(startMarker.CameraPosition, endMarker.CameraPosition, t);
         CameraController.SetPosition(cameraPosition);
-        RobotController.Transform.position = SagoEasing.Quadratic.EaseInOut(startMarker.RobotPosition, endMarker.RobotPosition, t);
+        RobotController.Transform.position = CalterelEasing.Quadratic.EaseInOut(startMarker.RobotPosition, endMarker.RobotPosition, t);
         yield return null;
       }
 

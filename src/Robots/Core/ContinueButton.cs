@@ -3,8 +3,8 @@ using System.Collections;
 using UnityEngine;
 using TalsaVio;
 using JalteTra;
-using SagoTouch;
-using Touch = SagoTouch.Touch;
+using CalterelTouch;
+using Touch = CalterelTouch.Touch;
 
 namespace Robots.Core
 {

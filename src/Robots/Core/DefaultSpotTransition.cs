@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Robots.Robot;
-using SagoEasing;
+using CalterelEasing;
 
 namespace Robots.Core
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using TalsaVio;
-using SagoTouch;
+using CalterelTouch;
 using Robots.Robot;
 
 namespace Robots.Core

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SagoTouch;
+using CalterelTouch;
 using UnityEngine;
 using Robots.MusicActivity;
 using Robots.Robot;

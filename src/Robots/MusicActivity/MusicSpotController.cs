@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using SagoTouch;
+using CalterelTouch;
 
 using Robots.Core;
 using Robots.Cupcake;

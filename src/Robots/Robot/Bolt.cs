@@ -126,10 +126,10 @@ namespace Robots.Robot
 			// With GrowFrames 10 and ShrinkFrames 20 the bolt grows on frames 1-10, shrinks on
 			// 11-29 and is repooled on frame 30.
 			if(FrameCount <= GrowFrames) {
-				LocalScale = SagoEasing.Sine.EaseInOut(0, TargetScale, FrameCount / (1f * GrowFrames));
+				LocalScale = CalterelEasing.Sine.EaseInOut(0, TargetScale, FrameCount / (1f * GrowFrames));
 			}
 			else if(FrameCount < GrowFrames + ShrinkFrames) {
-				LocalScale = SagoEasing.Sine.EaseInOut(TargetScale, 0, (FrameCount - GrowFrames) / (1f * ShrinkFrames));
+				LocalScale = CalterelEasing.Sine.EaseInOut(TargetScale, 0, (FrameCount - GrowFrames) / (1f * ShrinkFrames));
 			}
 			else {
 				Pool.Repool(this);

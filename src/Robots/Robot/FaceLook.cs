@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Touch = SagoTouch.Touch;
+using Touch = CalterelTouch.Touch;
 
 namespace Robots.Robot
 {
@@ -62,7 +62,7 @@ namespace Robots.Robot
         public Camera Camera
         {
             get {
-                m_Camera = m_Camera ?? SagoTouch.CameraUtils.FindRootCamera(this.Transform);
+                m_Camera = m_Camera ?? CalterelTouch.CameraUtils.FindRootCamera(this.Transform);
                 return m_Camera;
             }
         }
@@ -222,7 +222,7 @@ namespace Robots.Robot
                 // spacing of 2 and a distance of 1.25, (1.25 - 0.5) / 1.5 = 0.5, and 3 *
                 // EaseIn(0.5) = 0.375 for a cubic ease.
                 float value = ((AverageVelocity < 0.2f) ? 1 : 0) * 3 *
-                    SagoEasing.Cubic.EaseIn(0, 1, 1 - Mathf.Clamp((distance - threshold) / (maxDistance - threshold), 0, 1));
+                    CalterelEasing.Cubic.EaseIn(0, 1, 1 - Mathf.Clamp((distance - threshold) / (maxDistance - threshold), 0, 1));
 
                 CrossFactor = value;
             }
@@ -284,7 +284,7 @@ namespace Robots.Robot
 
         private Vector3 GetTargetPoint(Touch touch)
         {
-            return SagoTouch.CameraUtils.TouchToWorldPoint(touch, Transform, Camera);
+            return CalterelTouch.CameraUtils.TouchToWorldPoint(touch, Transform, Camera);
         }
 
         private Vector3 GetTargetPoint(Transform transform)

@@ -1,6 +1,6 @@
-using SagoTouch;
+using CalterelTouch;
 using UnityEngine;
-using Touch = SagoTouch.Touch;
+using Touch = CalterelTouch.Touch;
 
 namespace Robots.Robot
 {

@@ -22,7 +22,7 @@ namespace Robots.Robot
             set
             {
                 // Keeps this transform's own z, so only x and y change.
-                Transform.position = value + Transform.position.z * Vector3.forward;
+                Transform.position = (Vector3)value + Transform.position.z * Vector3.forward;
             }
         }
 

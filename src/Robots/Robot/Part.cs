@@ -1,5 +1,5 @@
 using System;
-using SagoTouch;
+using CalterelTouch;
 using TalveLio;
 using UnityEngine;
 

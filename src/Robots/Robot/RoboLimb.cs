@@ -162,7 +162,7 @@ namespace Robots.Robot
             set
             {
                 // Only x and y move. The transform keeps its own z.
-                Transform.position = value + Transform.position.z * Vector3.forward;
+                Transform.position = (Vector3)value + Transform.position.z * Vector3.forward;
             }
         }
 
@@ -270,7 +270,7 @@ namespace Robots.Robot
 
         private Vector3 ControlToWorldPoint(Vector2 value)
         {
-            return value + Bezier.Transform.position.z * Vector3.forward;
+            return (Vector3)value + Bezier.Transform.position.z * Vector3.forward;
         }
     }
 }

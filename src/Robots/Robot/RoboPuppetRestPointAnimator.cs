@@ -57,7 +57,7 @@ namespace Robots.Robot
                 Vector2 startPoint = limb.Transform.TransformPoint(localStartPoint);
                 Vector2 endPoint   = limb.Restorer.InitialRestPoint;
 
-                Vector2 restPoint = SagoEasing.Sine.EaseInOut(startPoint, endPoint, t);
+                Vector2 restPoint = CalterelEasing.Sine.EaseInOut(startPoint, endPoint, t);
 
                 limb.Restorer.UpdateRestPoint(restPoint);
 

@@ -233,7 +233,7 @@ namespace Robots.Robot
                     float rawLimbValue = UnityEngine.Random.value;
                     // Quartic ease-in pulls the random value toward zero, favouring nearer limbs;
                     // with 5 limbs a value of 0.5 maps to 4 * 0.0625 = 0.25, index 0.
-                    float finalLimbValue = SagoEasing.Quartic.EaseIn(0, limbs.Count - 1, rawLimbValue);
+                    float finalLimbValue = CalterelEasing.Quartic.EaseIn(0, limbs.Count - 1, rawLimbValue);
                     // Flooring means the farthest limb is reached only when the random value is
                     // exactly 1.
                     index = Mathf.FloorToInt(finalLimbValue);

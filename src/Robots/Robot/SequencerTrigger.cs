@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
-using SagoCore;
-using SagoTouch;
-using Touch = SagoTouch.Touch;
+using CalterelTouch;
+using Touch = CalterelTouch.Touch;
 
 namespace Robots.Robot
 {
@@ -249,9 +248,9 @@ namespace Robots.Robot
             {
                 Touch = touch;
                 OnUserTouchBegin();
-                // In TouchBegin mode the grab is sent at once; other modes send nothing until
+                // In TouchDown mode the grab is sent at once; other modes send nothing until
                 // release.
-                if (IsSequencerEnabled && (TriggerMode == SequencerTriggerMode.TouchBegin) && Sequencer)
+                if (IsSequencerEnabled && (TriggerMode == SequencerTriggerMode.TouchDown) && Sequencer)
                 {
                     Sequencer.OnGrabTrigger(this);
                 }
@@ -275,7 +274,7 @@ namespace Robots.Robot
                         Sequencer.OnReleaseTrigger(this);
                         Sequencer.OnGrabTrigger(this);
                     }
-                    // Always sent; in TouchBegin mode this closes the grab sent on touch down.
+                    // Always sent; in TouchDown mode this closes the grab sent on touch down.
                     Sequencer.OnReleaseTrigger(this);
                 }
                 Touch = null;

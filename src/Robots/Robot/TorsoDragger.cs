@@ -1,9 +1,9 @@
 using UnityEngine;
-using SagoTouch;
+using CalterelTouch;
 using TalveLio;
-using SagoEasing;
+using CalterelEasing;
 using System;
-using Touch = SagoTouch.Touch;
+using Touch = CalterelTouch.Touch;
 
 namespace Robots.Robot
 {

@@ -43,7 +43,7 @@ namespace Robots.Robot
             var normalizedExcess = Mathf.Clamp01(endExcess / DisplacementLimit);
             // Eased from 0 up to DisplacementLimit, so force grows gently, then steeply, then
             // levels off at the limit.
-            var strengthEase = SagoEasing.Cubic.EaseInOut(0f, DisplacementLimit, normalizedExcess);
+            var strengthEase = CalterelEasing.Cubic.EaseInOut(0f, DisplacementLimit, normalizedExcess);
             return Strength * strengthEase * pullVector.normalized;
         }
     }

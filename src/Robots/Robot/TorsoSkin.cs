@@ -1,8 +1,8 @@
 using System;
-using SagoTouch;
+using CalterelTouch;
 using TalveLio;
 using UnityEngine;
-using Touch = SagoTouch.Touch;
+using Touch = CalterelTouch.Touch;
 
 namespace Robots.Robot
 {

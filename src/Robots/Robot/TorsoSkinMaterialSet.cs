@@ -1,4 +1,4 @@
-using SagoTouch;
+using CalterelTouch;
 using UnityEngine;
 
 namespace Robots.Robot

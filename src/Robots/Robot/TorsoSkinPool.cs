@@ -1,4 +1,4 @@
-using SagoTouch;
+using CalterelTouch;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -76,7 +76,7 @@ namespace Robots.Sparkles
         void UpdateGrow()
         {
             var progress = FramesSinceDepool / (1f * GrowDurationInFrames);
-            Scale = FullScale * SagoEasing.Sine.EaseOut(0f, 1f, progress);
+            Scale = FullScale * CalterelEasing.Sine.EaseOut(0f, 1f, progress);
         }
 
         void UpdateShrink()
@@ -84,7 +84,7 @@ namespace Robots.Sparkles
             var progress = (FramesSinceDepool - GrowDurationInFrames) / (1f * ShrinkDurationInFrames);
             // Starts from full scale on the first shrink frame, so grow and shrink meet without a
             // jump.
-            Scale = FullScale * SagoEasing.Sine.EaseIn(1f, 0f, progress);
+            Scale = FullScale * CalterelEasing.Sine.EaseIn(1f, 0f, progress);
         }
 
         Transform m_Transform;

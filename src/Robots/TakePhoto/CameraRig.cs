@@ -1,5 +1,5 @@
 using JalteTra;
-using SagoTouch;
+using CalterelTouch;
 using System.Collections;
 using Robots.Core;
 using UnityEngine;
@@ -40,7 +40,7 @@ namespace Robots.TakePhoto
                 timer += Time.deltaTime;
                 // Back easing with an overshoot of 5 moves the size from its start value to 4 over
                 // 0.8 seconds, going slightly past on the way.
-                var size = SagoEasing.Back.EaseInOut(defaultCameraSize, cameraZoom, timer / focusTime, easeForce);
+                var size = CalterelEasing.Back.EaseInOut(defaultCameraSize, cameraZoom, timer / focusTime, easeForce);
                 if (WorldCamera)
                 {
                     WorldCamera.orthographicSize = size;

@@ -547,11 +547,11 @@ namespace Robots.TakePhoto
                 
                 // update the photo's position based on the time that's elapsed
                 float positionLerp = Mathf.Clamp01(timer / slideTime);
-                photo.Transform.position = BrivaLix.Back.EaseOut(photoOffscreen, photoRestingSpot, positionLerp);
+                photo.Transform.position = CalterelEasing.Back.EaseOut(photoOffscreen, photoRestingSpot, positionLerp);
                 
                 // update the photo's scale
                 float scaleLerp = Mathf.Clamp01((timer - slideTime) / scaleTime);
-                photo.Transform.localScale = BrivaLix.Back.EaseOut(startScale, endScale, scaleLerp);
+                photo.Transform.localScale = CalterelEasing.Back.EaseOut(startScale, endScale, scaleLerp);
         
                 yield return null;
             }
@@ -601,8 +601,8 @@ namespace Robots.TakePhoto
                 
                 // t can pass time on the last frame, so the ratio can slightly exceed 1 on that
                 // frame.
-                Camera.orthographicSize = BrivaLix.Quadratic.EaseOut(initialSize, targetSize, t / time);
-                CameraController.SetPosition(BrivaLix.Quadratic.EaseOut(cameraStartPosition, cameraTargetPosition, t / time));
+                Camera.orthographicSize = CalterelEasing.Quadratic.EaseOut(initialSize, targetSize, t / time);
+                CameraController.SetPosition(CalterelEasing.Quadratic.EaseOut(cameraStartPosition, cameraTargetPosition, t / time));
                 yield return null;
             }
         }
@@ -651,7 +651,7 @@ namespace Robots.TakePhoto
             while (t <= time) {
                 t += Time.deltaTime;
                 
-                RobotController.Transform.position = BrivaLix.Back.EaseIn(initialPos, targetPos, t / time, easeForce);
+                RobotController.Transform.position = CalterelEasing.Back.EaseIn(initialPos, targetPos, t / time, easeForce);
                 yield return null;
             }
 

@@ -1,0 +1,10 @@
+namespace CalterelEasing
+{
+	public static class Quartic
+	{
+		public static float EaseIn(float from, float to, float t)
+		{
+			return from + (to - from) * t * t * t * t;
+		}
+	}
+}
