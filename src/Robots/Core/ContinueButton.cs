@@ -21,7 +21,7 @@ namespace Robots.Core
         public Action WillFireAction;
         public Action FireAction;
 
-        [SerializeField] public SpotType NextSpot = SpotType.None;
+        [SerializeField] public SpotType NextSpot = SpotType.Unknown;
 
         WorldController m_WorldController;
         TouchArea m_TouchArea;
@@ -197,7 +197,7 @@ namespace Robots.Core
                 FireAction();
             }
             
-            if( NextSpot != SpotType.None )
+            if( NextSpot != SpotType.Unknown )
             {
                 // GoToSpot runs after FireAction, so listeners act before the move starts.
                 WorldController.GoToSpot( NextSpot, true );

@@ -1,5 +1,4 @@
 using Robots.MusicActivity;
-using Robots.MusicActivity.Glowbug;
 using TalveLio;
 using UnityEngine;
 

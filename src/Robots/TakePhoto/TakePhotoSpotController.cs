@@ -1,6 +1,5 @@
 namespace Robots.TakePhoto
 {
-    using FramePlain.Draggers;
     using Robots.Core;
     using Robots.Robot;
     using Robots.Utils;
@@ -491,7 +490,7 @@ namespace Robots.TakePhoto
                 
                 // The head is left active and full length. Other limbs collapse to zero length at
                 // PhotoParent and are hidden with their held part.
-                if(limb.Type != RoboLimbType.Head) {
+                if(limb.Type != LimbType.Neck) {
                     limb.Length = 0f; // we want to scale the limbs down to nothing
                     limb.EndPoint = PhotoParent.position;
                     limb.ApplyUpdate(); // set the limb's scale on the next update
