@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using MelvoRo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -226,6 +227,9 @@ namespace Player
             StringBuilder line = new StringBuilder();
             line.Append(' ', depth * 2).Append(t.name)
                 .Append(string.Format(CultureInfo.InvariantCulture, " ({0:0.00}, {1:0.00}, {2:0.00})", p.x, p.y, p.z));
+            MeshAnimator animator = t.GetComponent<MeshAnimator>();
+            if (animator != null && animator.enabled && animator.Animation != null)
+                line.Append(" [").Append(animator.Animation.name).Append(' ').Append(animator.CurrentIndex).Append(']');
             Host.Print(line.ToString());
             foreach (Transform child in t)
                 if (child.gameObject.activeSelf) Show(child, depth + 1);
