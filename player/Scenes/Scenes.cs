@@ -5,6 +5,7 @@ namespace Player
     {
         public static void RegisterAll()
         {
+            Robot.RegisterResources();
         }
     }
 }
