@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Player
 {
     /// <summary>Registers every scene the player can load.</summary>
@@ -6,6 +8,11 @@ namespace Player
         public static void RegisterAll()
         {
             Robot.RegisterResources();
+            Host.RegisterScene("World", World.Create);
+            Host.RegisterScene("Title", Title.Create);
+            Host.RegisterScene("ChooseTorsoSpot", ChooseTorsoSpot.Create);
+            Host.RegisterScene("ChoosePartsSpot", ChoosePartsSpot.Create);
+            Host.RegisterResource(ChoosePartsSpot.CatalogPath, () => Host.Prefab(ChoosePartsSpot.Catalog));
         }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.Reflection;
+using Robots.Core;
+using Robots.Robot;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +15,7 @@ namespace Robots.Tests
         protected GameTest()
         {
             Host.Reset();
+            ResetStatics();
             Host.Echo = false;
             Player.Scenes.RegisterAll();
         }
@@ -19,6 +23,23 @@ namespace Robots.Tests
         public virtual void Dispose()
         {
             Host.Reset();
+            ResetStatics();
+        }
+
+        /// <summary>
+        /// The game's statics that outlive the engine's reset: the quit flags, and the part catalog (kept by a plain
+        /// reference, so a destroyed one would still be handed out).
+        /// </summary>
+        static void ResetStatics()
+        {
+            SetStatic(typeof(SpotStarter), "_IsQuitting", false);
+            SetStatic(typeof(PartCatalog), "s_DidQuit", false);
+            SetStatic(typeof(PartCatalog), "s_Instance", null);
+        }
+
+        static void SetStatic(Type type, string field, object value)
+        {
+            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
         }
     }
 }
