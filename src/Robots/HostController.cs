@@ -142,7 +142,8 @@ namespace Robots {
         yield break;
       }
 
-      while (HostMultiplexer.Animator.IsPlaying) {
+      // Stops waiting too once the idle loop has switched to another animator.
+      while (HostMultiplexer.Animator == animator && HostMultiplexer.Animator.IsPlaying) {
         yield return null;
       }
     }
