@@ -14,6 +14,7 @@ namespace Player
             Host.RegisterScene("ChoosePartsSpot", ChoosePartsSpot.Create);
             Host.RegisterResource(ChoosePartsSpot.CatalogPath, () => Host.Prefab(ChoosePartsSpot.Catalog));
             Host.RegisterScene("PowerUpSpot", PowerUpSpot.Create);
+            Host.RegisterScene("TakePhotoSpot", TakePhotoSpot.Create);
         }
     }
 }
