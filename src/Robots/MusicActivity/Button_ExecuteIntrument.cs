@@ -25,7 +25,7 @@ namespace Robots.MusicActivity {
         if (m_MusicInstruments == null) {
           m_MusicInstruments = new List<MusicInstrument>();
 
-          MusicInstrument[] insts = GetComponentsInChildren<MusicInstrument>();
+          MusicInstrument[] insts = GetComponentsInChildren<MusicInstrument>(true);
 
           foreach (MusicInstrument inst in insts) {
             m_MusicInstruments.Add(inst);
@@ -213,7 +213,7 @@ namespace Robots.MusicActivity {
         case SpawInstrumentTapSwipeDirection.DownUp:
           // Swap only when the button ended on the swipe side of its rest spot; the sequencer is
           // off until the swap ends.
-          if (Transform.position.y > OriginalPosition.y) {
+          if (Transform.localPosition.y > OriginalPosition.y) {
               ChangeInstrument(true);
               IsSequencerEnabled = false;
           }
@@ -223,7 +223,7 @@ namespace Robots.MusicActivity {
           }
           break;
         case SpawInstrumentTapSwipeDirection.UpDown:
-          if (Transform.position.y < OriginalPosition.y) {
+          if (Transform.localPosition.y < OriginalPosition.y) {
             ChangeInstrument(false);
             IsSequencerEnabled = false;
           }
