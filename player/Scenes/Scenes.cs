@@ -13,6 +13,7 @@ namespace Player
             Host.RegisterScene("ChooseTorsoSpot", ChooseTorsoSpot.Create);
             Host.RegisterScene("ChoosePartsSpot", ChoosePartsSpot.Create);
             Host.RegisterResource(ChoosePartsSpot.CatalogPath, () => Host.Prefab(ChoosePartsSpot.Catalog));
+            Host.RegisterScene("PinataSpot", PinataSpot.Create);
         }
     }
 }

@@ -25,7 +25,8 @@ namespace Player
             { SpotType.PowerUpSpot, new Vector3(32f, 0f, 0f) },
             { SpotType.CupcakeSpot, new Vector3(48f, 0f, 0f) },
             { SpotType.MusicSpot, new Vector3(48f, 10f, 0f) },
-            { SpotType.PinataSpot, new Vector3(48f, -10f, 0f) },
+            // At height 0, as the cupcake: the pinata spot's candy, confetti and balloons leave at fixed world heights.
+            { SpotType.PinataSpot, new Vector3(48f, 0f, 0f) },
             { SpotType.TakePhotoSpot, new Vector3(64f, 0f, 0f) },
         };
 
