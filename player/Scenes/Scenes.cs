@@ -16,6 +16,7 @@ namespace Player
             Host.RegisterResource(ChoosePartsSpot.CatalogPath, () => Host.Prefab(ChoosePartsSpot.Catalog));
             Host.RegisterScene("PowerUpSpot", PowerUpSpot.Create);
             Host.RegisterScene("TakePhotoSpot", TakePhotoSpot.Create);
+            Host.RegisterScene("PinataSpot", PinataSpot.Create);
         }
     }
 }
