@@ -291,7 +291,8 @@ namespace Player
             GameObject go = Build.Object(name, parent, localPosition);
             T part = go.AddComponent<T>();
             Build.Set(go.AddComponent<TouchArea>(), "m_Bounds", new Bounds(new Vector3(0.5f * size, 0f, 0f), new Vector3(size, size, 0f)));
-            CircleCollider2D collider = go.AddComponent<CircleCollider2D>();
+            // The trigger circle is on a child, as Part.Collider looks for it (and a cupcake knows a head by it).
+            CircleCollider2D collider = Build.Object("Collider", go.transform).AddComponent<CircleCollider2D>();
             collider.isTrigger = true;
             collider.radius = 0.5f * size;
             collider.offset = new Vector2(0.5f * size, 0f);

@@ -12,6 +12,7 @@ namespace Player
             Host.RegisterScene("Title", Title.Create);
             Host.RegisterScene("ChooseTorsoSpot", ChooseTorsoSpot.Create);
             Host.RegisterScene("ChoosePartsSpot", ChoosePartsSpot.Create);
+            Host.RegisterScene("CupcakeSpot", CupcakeSpot.Create);
             Host.RegisterResource(ChoosePartsSpot.CatalogPath, () => Host.Prefab(ChoosePartsSpot.Catalog));
         }
     }

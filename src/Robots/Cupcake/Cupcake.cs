@@ -671,7 +671,7 @@ namespace Robots.Cupcake
             Vector3 boundsSize = new Vector3(TouchArea.Bounds.size.x, size * Frost.VerticalTouchAreaSize + 0.5f, TouchArea.Bounds.size.z);
             // Centers the bounds half their height above the cupcake so the touch area extends
             // upward from its base.
-            Bounds newTouchAreaBounds = new Bounds(new Vector3(Transform.position.x, Transform.position.y + boundsSize.y / 2, Transform.position.z), boundsSize);
+            Bounds newTouchAreaBounds = new Bounds(new Vector3(0f, boundsSize.y / 2, 0f), boundsSize);
             TouchArea.Bounds = newTouchAreaBounds;
         }
 
