@@ -302,7 +302,7 @@ namespace UnityEngine
             foreach (GameObject g in tree)
                 foreach (Component c in g.m_Components.ToArray())
                     if (c.m_Awoken && c is MonoBehaviour) SendMessage(c, "OnDestroy");
-            if (go.m_Transform.m_Parent != null) go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);
+            if ((object)go.m_Transform.m_Parent != null) go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);
             foreach (GameObject g in tree)
             {
                 foreach (Component c in g.m_Components.ToArray()) Forget(c);
@@ -333,7 +333,7 @@ namespace UnityEngine
         {
             c.m_Destroyed = true;
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb == null) return;
+            if ((object)mb == null) return;
             StopCoroutines(mb, co => true);
             CancelInvokes(mb, null);
             s_Behaviours.Remove(mb);
