@@ -21,24 +21,16 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
@@ -46,36 +38,18 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         internal readonly Type m_Type0;
-        internal readonly Type m_Type1;
-        internal readonly Type m_Type2;
 
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {
-        public readonly string menuItem;
-
         public ContextMenu(string itemName)
         {
-            menuItem = itemName;
         }
     }
 }

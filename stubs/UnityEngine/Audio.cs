@@ -11,16 +11,6 @@ namespace UnityEngine
             get { return m_Length; }
         }
 
-        public int frequency
-        {
-            get { return 44100; }
-        }
-
-        public int samples
-        {
-            get { return (int)(m_Length * frequency); }
-        }
-
         public static AudioClip Create(string name, float length)
         {
             return new AudioClip { name = name, m_Length = length };
@@ -33,16 +23,12 @@ namespace UnityEngine
         [SerializeField] private bool m_Loop;
         [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private bool m_Mute;
-        [SerializeField] private bool m_PlayOnAwake = true;
         private float m_StartTime = -1f;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 
         /// <summary>Playing while the clip has not run out at its pitch, or for ever when looping.</summary>
         public bool isPlaying
@@ -55,11 +41,6 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get { return isPlaying ? (Time.time - m_StartTime) * Mathf.Abs(m_Pitch) % m_Clip.length : 0f; }
-        }
-
         public void Play()
         {
             if (m_Clip == null) return;
@@ -67,22 +48,7 @@ namespace UnityEngine
             Host.Print("♪ " + m_Clip.name);
         }
 
-        public void PlayOneShot(AudioClip clip)
-        {
-            if (clip != null) Host.Print("♪ " + clip.name);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            PlayOneShot(clip);
-        }
-
         public void Stop()
-        {
-            m_StartTime = -1f;
-        }
-
-        public void Pause()
         {
             m_StartTime = -1f;
         }

@@ -63,25 +63,6 @@ namespace UnityEngine
             Encapsulate(bounds.center + bounds.extents);
         }
 
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount)
-        {
-            extents += amount * 0.5f;
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x
-                && aMin.y <= bMax.y && aMax.y >= bMin.y
-                && aMin.z <= bMax.z && aMax.z >= bMin.z;
-        }
-
         public bool Contains(Vector3 point)
         {
             Vector3 lo = min, hi = max;
@@ -89,23 +70,6 @@ namespace UnityEngine
                 && point.y >= lo.y && point.y <= hi.y
                 && point.z >= lo.z && point.z <= hi.z;
         }
-
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return new Vector3(
-                Mathf.Clamp(point.x, lo.x, hi.x),
-                Mathf.Clamp(point.y, lo.y, hi.y),
-                Mathf.Clamp(point.z, lo.z, hi.z));
-        }
-
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
-        public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
 
         public override bool Equals(object other)
         {
@@ -139,37 +103,6 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size)
-        {
-            m_XMin = position.x;
-            m_YMin = position.y;
-            m_Width = size.x;
-            m_Height = size.y;
-        }
-
-        public Rect(Rect source)
-        {
-            m_XMin = source.m_XMin;
-            m_YMin = source.m_YMin;
-            m_Width = source.m_Width;
-            m_Height = source.m_Height;
-        }
-
-        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-        {
-            return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-        }
-
-        public void Set(float x, float y, float width, float height)
-        {
-            m_XMin = x;
-            m_YMin = y;
-            m_Width = width;
-            m_Height = height;
-        }
-
         public float x
         {
             get { return m_XMin; }
@@ -180,18 +113,6 @@ namespace UnityEngine
         {
             get { return m_YMin; }
             set { m_YMin = value; }
-        }
-
-        public Vector2 position
-        {
-            get { return new Vector2(m_XMin, m_YMin); }
-            set { m_XMin = value.x; m_YMin = value.y; }
-        }
-
-        public Vector2 center
-        {
-            get { return new Vector2(x + m_Width / 2f, y + m_Height / 2f); }
-            set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
         }
 
         public Vector2 min
@@ -252,73 +173,6 @@ namespace UnityEngine
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
         }
-
-        public bool Contains(Vector3 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point, bool allowInverse)
-        {
-            if (!allowInverse) return Contains(point);
-            bool xAxis = (width < 0f && point.x <= xMin && point.x > xMax) || (width >= 0f && point.x >= xMin && point.x < xMax);
-            bool yAxis = (height < 0f && point.y <= yMin && point.y > yMax) || (height >= 0f && point.y >= yMin && point.y < yMax);
-            return xAxis && yAxis;
-        }
-
-        private static Rect OrderMinMax(Rect rect)
-        {
-            if (rect.xMin > rect.xMax)
-            {
-                float temp = rect.xMin;
-                rect.xMin = rect.xMax;
-                rect.xMax = temp;
-            }
-            if (rect.yMin > rect.yMax)
-            {
-                float temp = rect.yMin;
-                rect.yMin = rect.yMax;
-                rect.yMax = temp;
-            }
-            return rect;
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public bool Overlaps(Rect other, bool allowInverse)
-        {
-            Rect self = this;
-            if (allowInverse)
-            {
-                self = OrderMinMax(self);
-                other = OrderMinMax(other);
-            }
-            return self.Overlaps(other);
-        }
-
-        public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
-        {
-            return new Vector2(
-                Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x),
-                Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
-        }
-
-        public static Vector2 PointToNormalized(Rect rectangle, Vector2 point)
-        {
-            return new Vector2(
-                Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x),
-                Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs)
-        {
-            return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
-        }
-
-        public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
 
         public override bool Equals(object other)
         {

@@ -1,29 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine): an orthographic Camera that maps screen, viewport and world points.
 // It renders nothing. Not the engine; just enough for the game's scripts to run.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public class Camera : Behaviour
     {
         [SerializeField] private bool m_Orthographic = true;
         [SerializeField] private float m_OrthographicSize = 5f;
         [SerializeField] private float m_FieldOfView = 60f;
-        [SerializeField] private float m_NearClipPlane = 0.3f;
-        [SerializeField] private float m_FarClipPlane = 1000f;
-        [SerializeField] private float m_Depth;
-        [SerializeField] private Color m_BackgroundColor = Color.black;
-        [SerializeField] private int m_CullingMask = -1;
-        [SerializeField] private CameraClearFlags m_ClearFlags = CameraClearFlags.SolidColor;
         [SerializeField] private Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 
         public static Camera main
@@ -39,27 +22,8 @@ namespace UnityEngine
             }
         }
 
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> cameras = new List<Camera>();
-                foreach (Object o in Engine.FindLive(typeof(Camera)))
-                    if (((Camera)o).enabled) cameras.Add((Camera)o);
-                return cameras.ToArray();
-            }
-        }
-
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-        public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-        public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
-        public float depth { get { return m_Depth; } set { m_Depth = value; } }
-        public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
-        public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
-        public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
         public float aspect { get { return pixelWidth / (float)pixelHeight; } }
         public int pixelWidth { get { return Mathf.RoundToInt(Screen.width * m_Rect.width); } }
         public int pixelHeight { get { return Mathf.RoundToInt(Screen.height * m_Rect.height); } }
@@ -91,11 +55,6 @@ namespace UnityEngine
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             return ViewToWorld(position);
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            return WorldToView(position);
         }
 
         public Vector3 ScreenToViewportPoint(Vector3 position)

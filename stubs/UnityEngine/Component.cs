@@ -2,7 +2,6 @@
 // Not the engine; just enough for the game's scripts to run.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -27,35 +26,19 @@ namespace UnityEngine
             set { m_GameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return m_GameObject.CompareTag(tag);
         }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
         public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
         internal override void OnDestroyNow()
         {
@@ -88,8 +71,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool m_Started;
-
-        public bool useGUILayout { get; set; }
 
         public static void print(object message)
         {
@@ -140,27 +121,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Engine.ScheduleInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.ScheduleInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
+            Engine.ScheduleInvoke(this, methodName, time);
         }
 
         #endregion

@@ -32,59 +32,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-
-        public object Current
-        {
-            get { return null; }
-        }
-
-        public bool MoveNext()
-        {
-            return keepWaiting;
-        }
-
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_Predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_Predicate(); }
-        }
-    }
-
     /// <summary>Completes when the engine finishes it on a later frame.</summary>
     public class AsyncOperation : YieldInstruction
     {
@@ -96,22 +43,10 @@ namespace UnityEngine
             get { return m_IsDone; }
         }
 
-        public float progress
-        {
-            get { return m_IsDone ? 1f : 0f; }
-        }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed;
-
         internal void Complete()
         {
             if (m_Work != null) m_Work();
             m_IsDone = true;
-            if (completed != null) completed(this);
         }
     }
 

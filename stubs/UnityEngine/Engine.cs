@@ -28,7 +28,6 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public float Time;
-            public float Repeat;
         }
 
         private class PendingDestroy
@@ -209,11 +208,6 @@ namespace UnityEngine
             return method;
         }
 
-        internal static bool HasMessage(Object target, string name)
-        {
-            return FindMethod(target.GetType(), name, 0) != null;
-        }
-
         /// <summary>Calls the named message on the target if it declares one; an exception is logged, as the engine does.</summary>
         internal static object SendMessage(Object target, string name, params object[] args)
         {
@@ -335,7 +329,7 @@ namespace UnityEngine
             MonoBehaviour mb = c as MonoBehaviour;
             if ((object)mb == null) return;
             StopCoroutines(mb, co => true);
-            CancelInvokes(mb, null);
+            CancelInvokes(mb);
             s_Behaviours.Remove(mb);
         }
 
@@ -356,7 +350,7 @@ namespace UnityEngine
 
         #region Instantiate
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original is Component ? ((Component)original).m_GameObject : null);
@@ -377,15 +371,6 @@ namespace UnityEngine
                 t.m_LocalPosition = source.m_Transform.position;
                 t.m_LocalRotation = source.m_Transform.rotation;
                 t.m_LocalScale = source.m_Transform.m_LocalScale;
-                if (parent != null) t.SetParent(parent, worldPositionStays);
-                if (parent != null && !worldPositionStays)
-                {
-                    t.m_LocalPosition = source.m_Transform.m_LocalPosition;
-                    t.m_LocalRotation = source.m_Transform.m_LocalRotation;
-                    t.m_LocalScale = source.m_Transform.m_LocalScale;
-                }
-                if (position.HasValue) t.position = position.Value;
-                if (rotation.HasValue) t.rotation = rotation.Value;
                 s_PendingRefresh.Add(clone);
             }
             finally
@@ -602,19 +587,14 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time)
         {
-            s_Invocations.Add(new Invocation { Owner = owner, Method = method, Time = UnityEngine.Time.time + time, Repeat = repeat });
+            s_Invocations.Add(new Invocation { Owner = owner, Method = method, Time = UnityEngine.Time.time + time });
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
+        internal static void CancelInvokes(MonoBehaviour owner)
         {
-            s_Invocations.RemoveAll(i => i.Owner == (object)owner && (method == null || i.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invocations.Any(i => i.Owner == (object)owner && i.Method == method);
+            s_Invocations.RemoveAll(i => i.Owner == (object)owner);
         }
 
         #endregion
@@ -650,8 +630,7 @@ namespace UnityEngine
             foreach (Invocation i in s_Invocations.OrderBy(i => i.Time).ToList())
             {
                 if (i.Time > UnityEngine.Time.time || !s_Invocations.Contains(i)) continue;
-                if (i.Repeat > 0f) i.Time += i.Repeat;
-                else s_Invocations.Remove(i);
+                s_Invocations.Remove(i);
                 if (!i.Owner.m_Destroyed) Invoke(i.Owner, i.Method, null);
             }
 

@@ -25,11 +25,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type type in components) AddComponent(type);
-        }
-
         internal GameObject(string name, bool withTransform)
         {
             this.name = name;
@@ -41,11 +36,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return m_Transform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public Scene scene
@@ -108,9 +98,8 @@ namespace UnityEngine
         {
             foreach (object attribute in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                RequireComponent require = (RequireComponent)attribute;
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                    if (required != null && GetComponent(required) == null) AddComponent(required);
+                Type required = ((RequireComponent)attribute).m_Type0;
+                if (required != null && GetComponent(required) == null) AddComponent(required);
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);
             Engine.Attach(this, component);
@@ -144,14 +133,6 @@ namespace UnityEngine
                 if (!c.m_Destroyed && c is T) results.Add((T)(object)c);
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> result = new List<Component>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) result.Add(c);
-            return result.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -160,11 +141,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -185,20 +161,10 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
             foreach (Component c in InChildren(typeof(T), includeInactive)) results.Add((T)(object)c);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return new List<Component>(InChildren(type, includeInactive)).ToArray();
         }
 
         public T GetComponentInParent<T>()
@@ -215,13 +181,6 @@ namespace UnityEngine
         {
             foreach (Component c in InParents(type, includeInactive)) return c;
             return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> result = new List<T>();
-            foreach (Component c in InParents(typeof(T), includeInactive)) result.Add((T)(object)c);
-            return result.ToArray();
         }
 
         /// <summary>Depth-first, pre-order; inactive objects (and so their subtrees) are skipped unless asked for.</summary>
@@ -261,26 +220,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.LiveGameObjects())
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.LiveGameObjects())
-                if (go.tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> result = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveGameObjects())
-                if (go.tag == tag && go.activeInHierarchy) result.Add(go);
-            return result.ToArray();
         }
 
         #endregion

@@ -97,11 +97,6 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;
@@ -121,52 +116,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Engine.Instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Engine.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Engine.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Engine.Instantiate(original, parent, true, position, rotation);
+            return Engine.Instantiate(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         #endregion
@@ -189,11 +144,6 @@ namespace UnityEngine
             List<T> result = new List<T>();
             foreach (Object o in Engine.FindLive(typeof(T))) result.Add((T)o);
             return result.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindLive(type)).ToArray();
         }
 
         #endregion

@@ -35,11 +35,6 @@ namespace UnityEngine
                 return b;
             }
         }
-
-        public bool OverlapPoint(Vector2 point)
-        {
-            return Physics2D.Overlaps(this, point, 0f);
-        }
     }
 
     public sealed class CircleCollider2D : Collider2D
@@ -83,12 +78,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit.collider != null;
-        }
     }
 
     public static class Physics2D

@@ -22,41 +22,7 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
 
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
@@ -89,18 +55,7 @@ namespace UnityEngine
             return res;
         }
 
-        private static bool IsEqualUsingDot(float dot) { return dot > 1.0f - kEpsilon; }
-
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return IsEqualUsingDot(Dot(lhs, rhs)); }
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
-
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return IsEqualUsingDot(dot) ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
 
         public static Quaternion Inverse(Quaternion rotation)
         {
@@ -113,8 +68,6 @@ namespace UnityEngine
             if (mag < Mathf.Epsilon) return identity;
             return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
         }
-
-        public void Normalize() { this = Normalize(this); }
 
         public Quaternion normalized { get { return Normalize(this); } }
 
@@ -142,8 +95,6 @@ namespace UnityEngine
             get { return MakePositive(ToEulerRad(this) * Mathf.Rad2Deg); }
             set { this = Euler(value.x, value.y, value.z); }
         }
-
-        public void SetEulerAngles(Vector3 euler) { this = Euler(euler); }
 
         private static Vector3 ToEulerRad(Quaternion q)
         {
@@ -199,67 +150,6 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
         }
 
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            float sqrLength = q.x * q.x + q.y * q.y + q.z * q.z;
-            if (sqrLength > 0.00000001f)
-            {
-                angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-                float inv = 1f / (float)Math.Sqrt(sqrLength);
-                axis = new Vector3(q.x * inv, q.y * inv, q.z * inv);
-            }
-            else
-            {
-                angle = 0f;
-                axis = new Vector3(1f, 0f, 0f);
-            }
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            float dot = Dot(a, b);
-            if (dot < 0f)
-            {
-                dot = -dot;
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            }
-            if (dot < 0.95f)
-            {
-                float angle = (float)Math.Acos(dot);
-                float invSin = 1f / (float)Math.Sin(angle);
-                float wa = (float)Math.Sin(angle * (1f - t)) * invSin;
-                float wb = (float)Math.Sin(angle * t) * invSin;
-                return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-            }
-            return LerpUnclamped(a, b, t);
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            float s = Dot(a, b) < 0f ? -1f : 1f;
-            float u = 1f - t;
-            Quaternion r = new Quaternion(a.x * u + s * b.x * t, a.y * u + s * b.y * t, a.z * u + s * b.z * t, a.w * u + s * b.w * t);
-            return Normalize(r);
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-        }
-
         public static Quaternion LookRotation(Vector3 forward)
         {
             return LookRotation(forward, Vector3.up);
@@ -282,9 +172,6 @@ namespace UnityEngine
             return FromBasis(xAxis, yAxis, z);
         }
 
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
             Vector3 from = fromDirection.normalized;
@@ -304,11 +191,6 @@ namespace UnityEngine
             }
             Vector3 c = Vector3.Cross(from, to);
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
-        }
-
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            this = FromToRotation(fromDirection, toDirection);
         }
 
         // Quaternion from an orthonormal basis (the columns of a rotation matrix).

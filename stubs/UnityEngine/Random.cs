@@ -7,19 +7,11 @@ namespace UnityEngine
     {
         private const int DefaultSeed = 12345;
 
-        private static int s_Seed = DefaultSeed;
         private static System.Random s_Rng = new System.Random(DefaultSeed);
 
         public static void InitState(int seed)
         {
-            s_Seed = seed;
             s_Rng = new System.Random(seed);
-        }
-
-        public static int seed
-        {
-            get { return s_Seed; }
-            set { InitState(value); }
         }
 
         // 23 random bits over 0x7FFFFF, so both 0 and 1 can come out, as in Unity.
@@ -62,16 +54,6 @@ namespace UnityEngine
             return BitConverter.ToUInt32(b, 0);
         }
 
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = value * Mathf.PI * 2f;
-                float radius = (float)Math.Sqrt(value);
-                return new Vector2((float)Math.Cos(angle) * radius, (float)Math.Sin(angle) * radius);
-            }
-        }
-
         public static Vector3 onUnitSphere
         {
             get
@@ -90,51 +72,6 @@ namespace UnityEngine
                 float radius = (float)Math.Pow(value, 1.0 / 3.0);
                 return onUnitSphere * radius;
             }
-        }
-
-        // Uniformly distributed rotation (Shoemake's method).
-        public static Quaternion rotation
-        {
-            get
-            {
-                double u1 = value, u2 = value * Math.PI * 2.0, u3 = value * Math.PI * 2.0;
-                double a = Math.Sqrt(1.0 - u1), b = Math.Sqrt(u1);
-                return new Quaternion(
-                    (float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)),
-                    (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
-            }
-        }
-
-        public static Quaternion rotationUniform { get { return rotation; } }
-
-        public static Color ColorHSV()
-        {
-            return ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax)
-        {
-            return ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax)
-        {
-            return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax)
-        {
-            return ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);
-        }
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
-        {
-            float h = Mathf.Lerp(hueMin, hueMax, value);
-            float s = Mathf.Lerp(saturationMin, saturationMax, value);
-            float v = Mathf.Lerp(valueMin, valueMax, value);
-            Color result = Color.HSVToRGB(h, s, v, true);
-            result.a = Mathf.Lerp(alphaMin, alphaMax, value);
-            return result;
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
         [SerializeField] private Vector3[] m_Vertices = new Vector3[0];
         [SerializeField] private int[] m_Triangles = new int[0];
         [SerializeField] private Color[] m_Colors = new Color[0];
-        [SerializeField] private Vector2[] m_UV = new Vector2[0];
         [SerializeField] private Bounds m_Bounds;
 
         public Vector3[] vertices
@@ -30,17 +29,6 @@ namespace UnityEngine
             set { m_Colors = (Color[])value.Clone(); }
         }
 
-        public Vector2[] uv
-        {
-            get { return (Vector2[])m_UV.Clone(); }
-            set { m_UV = (Vector2[])value.Clone(); }
-        }
-
-        public int vertexCount
-        {
-            get { return m_Vertices.Length; }
-        }
-
         public Bounds bounds
         {
             get { return m_Bounds; }
@@ -57,19 +45,9 @@ namespace UnityEngine
             triangles = inTriangles.ToArray();
         }
 
-        public void SetTriangles(int[] inTriangles, int submesh)
-        {
-            triangles = inTriangles;
-        }
-
         public void SetColors(List<Color> inColors)
         {
             colors = inColors.ToArray();
-        }
-
-        public void SetUVs(int channel, List<Vector2> uvs)
-        {
-            if (channel == 0) uv = uvs.ToArray();
         }
 
         public void Clear()
@@ -77,7 +55,6 @@ namespace UnityEngine
             m_Vertices = new Vector3[0];
             m_Triangles = new int[0];
             m_Colors = new Color[0];
-            m_UV = new Vector2[0];
             m_Bounds = new Bounds();
         }
 
@@ -91,14 +68,6 @@ namespace UnityEngine
             Bounds b = new Bounds(m_Vertices[0], Vector3.zero);
             foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
             m_Bounds = b;
-        }
-
-        public void RecalculateNormals()
-        {
-        }
-
-        public void MarkDynamic()
-        {
         }
 
         /// <summary>The placeholder for missing art: a unit quad centred on the origin.</summary>
@@ -120,14 +89,6 @@ namespace UnityEngine
         public int height { get { return m_Height; } }
     }
 
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
-    }
-
     public sealed class Texture2D : Texture
     {
         public Texture2D(int width, int height)
@@ -136,25 +97,13 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
-        {
-        }
-
         private Texture2D()
-        {
-        }
-
-        public void Apply()
         {
         }
     }
 
     public sealed class Shader : Object
     {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
     }
 
     public class Material : Object
@@ -180,48 +129,29 @@ namespace UnityEngine
         {
         }
 
-        public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
         public Texture mainTexture { get { return m_MainTexture; } set { m_MainTexture = value; } }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
         public void SetColor(string name, Color value)
         {
             m_Colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            Color value;
-            return m_Colors.TryGetValue(name, out value) ? value : Color.white;
         }
     }
 
     public sealed class MaterialPropertyBlock
     {
         private readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-
-        public bool isEmpty
-        {
-            get { return m_Colors.Count == 0 && m_Floats.Count == 0; }
-        }
 
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
-        public Color GetColor(string name) { Color c; return m_Colors.TryGetValue(name, out c) ? c : Color.clear; }
-        public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public float GetFloat(string name) { float f; return m_Floats.TryGetValue(name, out f) ? f : 0f; }
 
         public void Clear()
         {
             m_Colors.Clear();
-            m_Floats.Clear();
         }
 
         internal void CopyFrom(MaterialPropertyBlock other)
         {
             Clear();
             foreach (KeyValuePair<string, Color> pair in other.m_Colors) m_Colors[pair.Key] = pair.Value;
-            foreach (KeyValuePair<string, float> pair in other.m_Floats) m_Floats[pair.Key] = pair.Value;
         }
     }
 
@@ -262,15 +192,10 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_Enabled = true;
         [SerializeField] private Material[] m_Materials = new Material[0];
-        [SerializeField] private int m_SortingOrder;
-        [SerializeField] private string m_SortingLayerName = "Default";
         private MaterialPropertyBlock m_PropertyBlock;
         private bool m_InstancedMaterial;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-        public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
 
         public Material sharedMaterial
         {
@@ -280,12 +205,6 @@ namespace UnityEngine
                 m_Materials = new[] { value };
                 m_InstancedMaterial = false;
             }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = (Material[])value.Clone(); }
         }
 
         /// <summary>The renderer's own copy of its material, made on first use.</summary>
@@ -308,11 +227,6 @@ namespace UnityEngine
         {
             m_PropertyBlock = m_PropertyBlock ?? new MaterialPropertyBlock();
             m_PropertyBlock.CopyFrom(properties);
-        }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.CopyFrom(m_PropertyBlock ?? new MaterialPropertyBlock());
         }
 
         /// <summary>The world box around the mesh this renderer draws.</summary>
@@ -345,17 +259,11 @@ namespace UnityEngine
     {
         [SerializeField] private float m_StartLifetime = 5f;
         [SerializeField] private Color m_StartColor = Color.white;
-        [SerializeField] private float m_StartSize = 1f;
-        [SerializeField] private float m_StartSpeed = 5f;
-        [SerializeField] private bool m_Loop;
         private bool m_Playing;
         private int m_Emitted;
 
         public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
         public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
-        public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }
-        public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; } }
-        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool isPlaying { get { return m_Playing; } }
         public int particleCount { get { return m_Emitted; } }
 
@@ -367,16 +275,6 @@ namespace UnityEngine
         public void Play()
         {
             m_Playing = true;
-        }
-
-        public void Stop()
-        {
-            m_Playing = false;
-        }
-
-        public void Clear()
-        {
-            m_Emitted = 0;
         }
     }
 }

@@ -13,14 +13,7 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
         public static float time { get { return (float)s_Time; } }
-        public static float timeSinceLevelLoad { get { return (float)s_Time; } }
         public static float deltaTime { get { return FixedStep * timeScale; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float unscaledDeltaTime { get { return FixedStep; } }
-        public static float unscaledTime { get { return Engine.Frame * FixedStep; } }
-        public static float realtimeSinceStartup { get { return Engine.Frame * FixedStep; } }
-        public static float fixedDeltaTime { get { return FixedStep; } set { } }
-        public static int frameCount { get { return Engine.Frame; } }
 
         internal static void Advance()
         {
@@ -38,7 +31,6 @@ namespace UnityEngine
     {
         public static int width { get { return 1024; } }
         public static int height { get { return 768; } }
-        public static float dpi { get { return 132f; } }
     }
 
     /// <summary>One pointer, fed by the host.</summary>
@@ -50,9 +42,6 @@ namespace UnityEngine
         private static bool s_Up;
 
         public static Vector3 mousePosition { get { return s_Position; } }
-        public static bool mousePresent { get { return true; } }
-        public static bool touchSupported { get { return false; } }
-        public static bool multiTouchEnabled { get; set; }
 
         public static bool GetMouseButton(int button)
         {
@@ -105,14 +94,10 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Host.Print(Text(message)); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Host.Print("Warning: " + Text(message)); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Host.Print("Error: " + Text(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 
         public static void LogException(Exception exception)
         {
@@ -120,40 +105,15 @@ namespace UnityEngine
             Host.Print("Exception: " + exception);
         }
 
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
-
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + Text(message)); }
-
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-
         private static string Text(object message)
         {
             return message == null ? "Null" : message.ToString();
         }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
-    }
-
     public static class Application
     {
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static int targetFrameRate { get; set; } = 60;
         public static bool isQuitting { get; internal set; }
 
@@ -174,14 +134,8 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { object v; return s_Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static void SetString(string key, string value) { s_Values[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { object v; return s_Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static void SetInt(string key, int value) { s_Values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { object v; return s_Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
-        public static void SetFloat(string key, float value) { s_Values[key] = value; }
-        public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
         public static void DeleteKey(string key) { s_Values.Remove(key); }
         public static void DeleteAll() { s_Values.Clear(); }
-        public static void Save() { }
     }
 
     /// <summary>Returns the assets the host registered under their paths.</summary>
@@ -200,11 +154,6 @@ namespace UnityEngine
         {
             s_Builders.Clear();
             s_Loaded.Clear();
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
         }
 
         public static T Load<T>(string path) where T : Object
@@ -227,11 +176,6 @@ namespace UnityEngine
             return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
 
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return LoadAsync(path, typeof(Object));
-        }
-
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             ResourceRequest request = new ResourceRequest();
@@ -252,14 +196,7 @@ namespace UnityEngine
     public static class Gizmos
     {
         public static Color color { get; set; }
-        public static Matrix4x4 matrix { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name) { }
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }
 }

@@ -37,12 +37,6 @@ namespace UnityEngine.SceneManagement
         public string name { get { return m_Data == null ? null : m_Data.name; } }
         public bool isLoaded { get { return m_Data != null && m_Data.loaded; } }
         public int handle { get { return m_Data == null ? 0 : m_Data.handle; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-
-        public bool IsValid()
-        {
-            return m_Data != null;
-        }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -109,8 +103,6 @@ namespace UnityEngine.SceneManagement
                 yield return new Scene(s_DontDestroyOnLoad);
         }
 
-        public static int sceneCount { get { return s_Loaded.Count; } }
-
         public static Scene GetActiveScene()
         {
             return new Scene(ActiveSceneData);
@@ -123,27 +115,10 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
-        public static Scene GetSceneAt(int index)
-        {
-            return new Scene(s_Loaded[index]);
-        }
-
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (SceneData data in s_Loaded)
-                if (data.name == name) return new Scene(data);
-            return new Scene(null);
-        }
-
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
             if (go.transform.parent != null || !scene.isLoaded) return;
             go.MoveToScene(scene.m_Data);
-        }
-
-        public static void LoadScene(string sceneName)
-        {
-            LoadScene(sceneName, LoadSceneMode.Single);
         }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -165,24 +140,11 @@ namespace UnityEngine.SceneManagement
             Engine.Build(scene, build);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         /// <summary>The scene is built on the next frame, and the operation is done then.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation operation = new AsyncOperation();
             operation.m_Work = () => LoadScene(sceneName, mode);
-            Engine.QueueOperation(operation);
-            return operation;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            AsyncOperation operation = new AsyncOperation();
-            operation.m_Work = () => Unload(scene.m_Data);
             Engine.QueueOperation(operation);
             return operation;
         }

@@ -91,29 +91,10 @@ namespace UnityEngine
             set { rotation = Quaternion.LookRotation(value); }
         }
 
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Matrix4x4 local = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
-                return m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
-            }
-        }
-
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = m_LocalRotation * Vector3.Scale(m_LocalScale, point) + m_LocalPosition;
             return m_Parent == null ? p : m_Parent.TransformPoint(p);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
@@ -122,24 +103,9 @@ namespace UnityEngine
             return Divide(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
-        }
-
-        public Vector3 TransformDirection(float x, float y, float z)
-        {
-            return TransformDirection(new Vector3(x, y, z));
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
         }
 
         public Vector3 TransformVector(Vector3 vector)
@@ -164,32 +130,6 @@ namespace UnityEngine
 
         #region Moving
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
         public void Rotate(Vector3 eulers)
         {
             Rotate(eulers, Space.Self);
@@ -202,42 +142,9 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
         public void LookAt(Transform target)
         {
             LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
         }
 
         public void LookAt(Vector3 worldPosition)
@@ -269,11 +176,6 @@ namespace UnityEngine
                 while (t.m_Parent != null) t = t.m_Parent;
                 return t;
             }
-        }
-
-        public int childCount
-        {
-            get { return m_Children.Count; }
         }
 
         public void SetParent(Transform parent)
@@ -323,45 +225,6 @@ namespace UnityEngine
                 t = found;
             }
             return t;
-        }
-
-        public Transform FindChild(string name)
-        {
-            return Find(name);
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-                if (t == parent) return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_Children.ToArray()) child.SetParent(null, true);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            m_Parent.m_Children.Remove(this);
-            m_Parent.m_Children.Insert(Mathf.Clamp(index, 0, m_Parent.m_Children.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
         }
 
         public IEnumerator GetEnumerator()
