@@ -100,7 +100,7 @@ namespace Robots.Tests
 
             Assert.IsType<Coroutine>(World.LoadSpotAsync(SpotType.ChooseTorsoSpot));
             Host.Run(5f);
-            Assert.Single(SceneNames.Where(n => n == "ChooseTorsoSpot"));
+            Assert.Single(SceneNames, n => n == "ChooseTorsoSpot");
             SpotController spot = World.GetSpotController(SpotType.ChooseTorsoSpot);
             Assert.Null(World.LoadSpotAsync(SpotType.ChooseTorsoSpot));
 
