@@ -35,8 +35,6 @@ namespace UnityEngine
         public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
         public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 
-        public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
-
         public override bool Equals(object other)
         {
             if (!(other is Color)) return false;
@@ -45,7 +43,7 @@ namespace UnityEngine
 
         public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
 
-        public override int GetHashCode() { return ((Vector4)this).GetHashCode(); }
+        public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
 
         public override string ToString() { return ToString("F3"); }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the Vector2, Vector3 and Vector4 value types. Not the engine; just enough for the game's scripts to run.
+// Stand-in for the Unity engine (UnityEngine): the Vector2 and Vector3 value types. Not the engine; just enough for the game's scripts to run.
 using System;
 using System.Globalization;
 
@@ -243,44 +243,6 @@ namespace UnityEngine
         {
             IFormatProvider p = CultureInfo.InvariantCulture.NumberFormat;
             return "(" + x.ToString(format, p) + ", " + y.ToString(format, p) + ", " + z.ToString(format, p) + ")";
-        }
-    }
-
-    [Serializable]
-    public struct Vector4 : IEquatable<Vector4>
-    {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public Vector4(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public override bool Equals(object other)
-        {
-            if (!(other is Vector4)) return false;
-            return Equals((Vector4)other);
-        }
-
-        public bool Equals(Vector4 other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        }
-
-        public override string ToString() { return ToString("F1"); }
-
-        public string ToString(string format)
-        {
-            IFormatProvider p = CultureInfo.InvariantCulture.NumberFormat;
-            return "(" + x.ToString(format, p) + ", " + y.ToString(format, p) + ", " + z.ToString(format, p) + ", " + w.ToString(format, p) + ")";
         }
     }
 }
