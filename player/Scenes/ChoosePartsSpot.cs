@@ -56,7 +56,7 @@ namespace Player
 
             Build.ContinueButton(root.transform, new Vector3(3.5f, -2.4f, -3f), SpotType.PowerUpSpot);
 
-            CreateRobotStarter(root.transform);
+            Robot.BuildStarter(root.transform, new[] { LimbType.Neck, LimbType.ArmRight }, "TwoEyedHead", "Claw");
         }
 
         /// <summary>
@@ -140,26 +140,11 @@ namespace Player
             GameObject go = new GameObject("BlankPart");
             Part part = go.AddComponent<Part>();
             go.AddComponent<TouchArea>().Bounds = new Bounds(new Vector3(0.15f, 0f, 0f), new Vector3(0.3f, 0.3f, 0f));
-            CircleCollider2D collider = go.AddComponent<CircleCollider2D>();
-            collider.isTrigger = true;
-            collider.radius = 0.15f;
-            collider.offset = new Vector2(0.15f, 0f);
+            Build.Circle(go, 0.15f, new Vector2(0.15f, 0f));
             GameObject art = Build.Object("Cap", go.transform, new Vector3(0.15f, 0f, 0f));
             art.transform.localScale = new Vector3(0.3f, 0.3f, 1f);
             Build.Quad(art);
             return part;
-        }
-
-        /// <summary>A robot with a head and a claw lying by its neck and right arm, for a start in this spot.</summary>
-        static void CreateRobotStarter(Transform root)
-        {
-            GameObject go = Build.Object("RobotStarter", root, World.RobotOffset);
-            go.AddComponent<RobotStarter>();
-            RoboPuppet robot = Robot.BuildRobot("Robot", go.transform, Vector3.zero);
-            Vector3 neck = robot.FindLimbByType(LimbType.Neck).GetComponentInChildren<PartProng>().transform.position;
-            Vector3 arm = robot.FindLimbByType(LimbType.ArmRight).GetComponentInChildren<PartProng>().transform.position;
-            Robot.BuildHead("TwoEyedHead", go.transform, go.transform.InverseTransformPoint(neck), FaceType.TwoEyed);
-            Robot.BuildClaw("Claw", go.transform, go.transform.InverseTransformPoint(arm));
         }
 
         #region Catalog

@@ -52,7 +52,7 @@ namespace Player
             CreateLever(game, new Vector3(3.3f, -1.6f, 0f));
 
             Build.ContinueButton(root.transform, new Vector3(3.6f, 2.6f, -3f), SpotType.TakePhotoSpot);
-            CreateRobotStarter(root.transform);
+            Robot.BuildStarter(root.transform, new[] { LimbType.Neck, LimbType.ArmRight, LimbType.ArmLeft }, "TwoEyedHead", "Claw", "Spinner");
         }
 
         static void Emitter(Transform parent, ParticleType type)
@@ -67,21 +67,8 @@ namespace Player
         {
             Transform parent = piece.transform.parent;
             Vector3 position = piece.transform.localPosition;
-            if (piece.GetComponent<JalteTra.AudioSet>() == null) Build.Audio(piece, "Audio_TransitionIn", "Audio_TransitionOut");
-            TransitionInOut transition = piece.AddComponent<TransitionInOut>();
-            Build.Set(transition, "m_PositionIn", Build.Object(piece.name + " In", parent, position).transform);
-            Build.Set(transition, "m_PositionOut", Build.Object(piece.name + " Out", parent, position + outOffset).transform);
-            Build.Set(transition, "m_Delay", delay);
-            Build.Set(transition, "m_Ease", 5f);
-            Build.Set(transition, "m_RobotLookAtTransform", piece.transform);
-        }
-
-        static TouchArea Area(GameObject go, Vector2 size, int priority)
-        {
-            TouchArea area = go.AddComponent<TouchArea>();
-            area.Bounds = new Bounds(Vector3.zero, new Vector3(size.x, size.y, 0f));
-            area.Priority = priority;
-            return area;
+            Build.Transition(piece, Build.Object(piece.name + " In", parent, position).transform,
+                Build.Object(piece.name + " Out", parent, position + outOffset).transform, delay, 5f, piece.transform);
         }
 
         #region Belt
@@ -125,7 +112,7 @@ namespace Player
             Build.Set(belt, "m_BeltLength", 7);
 
             GameObject swipe = Build.Object("BeltSwipeArea", go.transform);
-            Area(swipe, new Vector2(7 * ModuleWidth, 0.6f), 5);
+            Build.Area(swipe, new Vector2(7 * ModuleWidth, 0.6f), 5);
             swipe.AddComponent<ConveyerBeltRollNextTouchAreaControl>();
         }
 
@@ -192,8 +179,8 @@ namespace Player
         static T Button<T>(Transform dispenser, string name, Vector3 localPosition, Vector3 push) where T : SequencerTrigger
         {
             GameObject go = Build.Object(name, dispenser, localPosition);
-            Area(go, new Vector2(0.7f, 0.7f), TriggerPriority);
-            Cupcakes.Circle(go, 0.3f, Vector2.zero);
+            Build.Area(go, new Vector2(0.7f, 0.7f), TriggerPriority);
+            Build.Circle(go, 0.3f, Vector2.zero);
             Build.Audio(go, "Audio_Tap", "Audio_Hit");
             GameObject cap = Build.Object("Cap", go.transform);
             BounceScale scale = cap.AddComponent<BounceScale>();
@@ -218,7 +205,7 @@ namespace Player
         static void CreateLever(Transform game, Vector3 position)
         {
             GameObject go = Build.Object("ControlLever", game, position);
-            Area(go, new Vector2(0.8f, 1.2f), TriggerPriority);
+            Build.Area(go, new Vector2(0.8f, 1.2f), TriggerPriority);
             BoxCollider2D box = go.AddComponent<BoxCollider2D>();
             box.isTrigger = true;
             box.size = new Vector2(0.6f, 1f);
@@ -244,21 +231,5 @@ namespace Player
         }
 
         #endregion
-
-        /// <summary>A robot with a head on its neck, a claw on its right arm and a spinner on its left, for a start here.</summary>
-        static void CreateRobotStarter(Transform root)
-        {
-            GameObject go = Build.Object("RobotStarter", root, World.RobotOffset);
-            go.AddComponent<RobotStarter>();
-            RoboPuppet robot = Robot.BuildRobot("Robot", go.transform, Vector3.zero);
-            Robot.BuildHead("TwoEyedHead", go.transform, ProngPlace(go.transform, robot, LimbType.Neck), FaceType.TwoEyed);
-            Robot.BuildClaw("Claw", go.transform, ProngPlace(go.transform, robot, LimbType.ArmRight));
-            Robot.BuildSpinner("Spinner", go.transform, ProngPlace(go.transform, robot, LimbType.ArmLeft));
-        }
-
-        static Vector3 ProngPlace(Transform starter, RoboPuppet robot, LimbType limb)
-        {
-            return starter.InverseTransformPoint(robot.FindLimbByType(limb).GetComponentInChildren<PartProng>().transform.position);
-        }
     }
 }

@@ -46,13 +46,13 @@ namespace Player
             GameObject frost = Build.Object("InvisibleFrost", go.transform, new Vector3(0f, Height, 0f));
             CupcakeInvisibleFrost invisible = frost.AddComponent<CupcakeInvisibleFrost>();
             frost.AddComponent<VerticalSquishEffect>();
-            Circle(frost, 0.3f, Vector2.zero);
+            Build.Circle(frost, 0.3f, Vector2.zero);
             invisible.SprinkleStickPositionManualSet = Places(frost.transform, "SprinklePositions", new Vector3(0f, 0.05f, 0f), 0.12f, 0f);
 
             TouchArea area = go.AddComponent<TouchArea>();
             area.Bounds = new Bounds(new Vector3(0f, 0.375f, 0f), new Vector3(0.8f, 0.75f, 0f));
             area.Priority = TouchPriority;
-            Circle(go, 0.3f, new Vector2(0f, 0.3f));
+            Build.Circle(go, 0.3f, new Vector2(0f, 0.3f));
             Build.Audio(go, "Audio_Bounce");
             Cupcake cupcake = go.AddComponent<Cupcake>();
             go.SetActive(false);
@@ -97,7 +97,7 @@ namespace Player
             // The blob stretches as it falls: its scale is the falling code's.
             MeshAnimator blob = Build.Animator(go.transform, Build.Animation("Blob", 1, 12));
             Places(go.transform, "SprinklePositions", new Vector3(0f, 0.1f, 0f), 0.12f, 0f);
-            Circle(go, 0.25f, Vector2.zero);
+            Build.Circle(go, 0.25f, Vector2.zero);
             go.AddComponent<VerticalSquishEffect>();
             Sounds(go, "Audio_FrostStick");
             Frost frost = go.AddComponent<Frost>();
@@ -138,15 +138,6 @@ namespace Player
             for (int i = 0; i < names.Length; i++)
                 collection.Elements[i] = new AudioSetElement { Name = names[i], AudioClip = Build.Clip(names[i]) };
             return collection;
-        }
-
-        public static CircleCollider2D Circle(GameObject go, float radius, Vector2 offset)
-        {
-            CircleCollider2D collider = go.AddComponent<CircleCollider2D>();
-            collider.isTrigger = true;
-            collider.radius = radius;
-            collider.offset = offset;
-            return collider;
         }
 
         static void Art(MeshAnimator animator, Vector3 localPosition, Vector2 size)

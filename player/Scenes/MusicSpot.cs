@@ -1,4 +1,3 @@
-using CalterelTouch;
 using MelvoRo;
 using Robots.Core;
 using Robots.Cupcake;
@@ -42,7 +41,7 @@ namespace Player
 
             Build.ContinueButton(root.transform, new Vector3(3.5f, -2.4f, -3f), SpotType.TakePhotoSpot);
 
-            CreateRobotStarter(root.transform);
+            Robot.BuildStarter(root.transform, new[] { LimbType.Neck, LimbType.ArmRight, LimbType.ArmLeft }, "TwoEyedHead", "Claw", "Spinner");
         }
 
         /// <summary>
@@ -58,7 +57,7 @@ namespace Player
             Transform inAnchor = Build.Object(side + "In", game, rest).transform;
 
             GameObject panel = Build.Object(side + "Panel", buttons, rest);
-            Transition(panel, inAnchor, outAnchor, delay);
+            Build.Transition(panel, inAnchor, outAnchor, delay, 5f, panel.transform);
             CreateButton(panel.transform, "Upper" + side + "Button", new Vector3(0f, 0.9f, 0f), SpawInstrumentTapSwipeDirection.DownUp);
             CreateButton(panel.transform, "Lower" + side + "Button", new Vector3(0f, -0.9f, 0f), SpawInstrumentTapSwipeDirection.UpDown);
         }
@@ -76,19 +75,7 @@ namespace Player
             GameObject art = Build.Object("Art", banner.transform);
             art.transform.localScale = new Vector3(4f, 0.8f, 1f);
             Build.Quad(art);
-            Transition(banner, inAnchor, outAnchor, 0f);
-        }
-
-        static TransitionInOut Transition(GameObject go, Transform inAnchor, Transform outAnchor, float delay)
-        {
-            Build.Audio(go, "Audio_TransitionIn", "Audio_TransitionOut");
-            TransitionInOut transition = go.AddComponent<TransitionInOut>();
-            Build.Set(transition, "m_PositionIn", inAnchor);
-            Build.Set(transition, "m_PositionOut", outAnchor);
-            Build.Set(transition, "m_Delay", delay);
-            Build.Set(transition, "m_Ease", 5f);
-            Build.Set(transition, "m_RobotLookAtTransform", go.transform);
-            return transition;
+            Build.Transition(banner, inAnchor, outAnchor, 0f, 5f, banner.transform);
         }
 
         /// <summary>
@@ -98,9 +85,7 @@ namespace Player
         static void CreateButton(Transform panel, string name, Vector3 localPosition, SpawInstrumentTapSwipeDirection swap)
         {
             GameObject go = Build.Object(name, panel, localPosition);
-            TouchArea area = go.AddComponent<TouchArea>();
-            area.Bounds = new Bounds(Vector3.zero, new Vector3(1.2f, 1.2f, 0f));
-            area.Priority = 30;
+            Build.Area(go, new Vector2(1.2f, 1.2f), 30);
             BoxCollider2D box = go.AddComponent<BoxCollider2D>();
             box.isTrigger = true;
             box.size = new Vector2(1f, 1f);
@@ -161,22 +146,6 @@ namespace Player
                 }
                 note.SetActive(false);
             }
-        }
-
-        /// <summary>A robot with a head, a claw and a spinner lying by its neck and arms, for a start in this spot.</summary>
-        static void CreateRobotStarter(Transform root)
-        {
-            GameObject go = Build.Object("RobotStarter", root, World.RobotOffset);
-            go.AddComponent<RobotStarter>();
-            RoboPuppet robot = Robot.BuildRobot("Robot", go.transform, Vector3.zero);
-            Robot.BuildHead("TwoEyedHead", go.transform, Prong(go.transform, robot, LimbType.Neck), FaceType.TwoEyed);
-            Robot.BuildClaw("Claw", go.transform, Prong(go.transform, robot, LimbType.ArmRight));
-            Robot.BuildSpinner("Spinner", go.transform, Prong(go.transform, robot, LimbType.ArmLeft));
-        }
-
-        static Vector3 Prong(Transform starter, RoboPuppet robot, LimbType type)
-        {
-            return starter.InverseTransformPoint(robot.FindLimbByType(type).GetComponentInChildren<PartProng>().transform.position);
         }
     }
 }

@@ -1,4 +1,3 @@
-using CalterelTouch;
 using MelvoRo;
 using Robots.Core;
 using Robots.Cupcake;
@@ -39,6 +38,9 @@ namespace Player
         public const int CandyCount = 16;
         public const int ConfettiCount = 50;
 
+        /// <summary>The pinata's and the buttons' touches lie above the robot's limbs.</summary>
+        const int TouchPriority = Robot.LimbTouchPriority + 10;
+
         public static void Create()
         {
             GameObject root = new GameObject("PinataSpot");
@@ -70,7 +72,8 @@ namespace Player
             CreatePool<BalloonPool>("BalloonPool", game.transform, BalloonCount, Balloon);
 
             Build.ContinueButton(root.transform, new Vector3(3.5f, -2.4f, -3f), SpotType.TakePhotoSpot);
-            CreateRobotStarter(root.transform);
+            Robot.BuildStarter(root.transform, new[] { LimbType.Neck, LimbType.ArmLeft, LimbType.ArmRight, LimbType.LegLeft, LimbType.LegRight },
+                "TwoEyedHead", "Spinner", "Claw", "Claw", "Spinner");
         }
 
         #region Pinata
@@ -85,7 +88,8 @@ namespace Player
             PinataManager manager = managerObject.AddComponent<PinataManager>();
             Build.Set(manager, "m_OnScreenPosition", Build.Object("OnScreen", managerObject.transform).transform);
             Build.Set(manager, "m_OffScreenPosition", Build.Object("OffScreen", managerObject.transform, new Vector3(0f, 5f, 0f)).transform);
-            Transition(managerObject, game, new Vector3(2.5f, 5f, 0f), 0.2f, null);
+            Build.Transition(managerObject, Build.Object("PinataManagerIn", game, RopeTop).transform,
+                Build.Object("PinataManagerOut", game, RopeTop + new Vector3(2.5f, 5f, 0f)).transform, 0.2f, 6f, null);
 
             Transform container = Build.Object("PinataAndRope", managerObject.transform).transform;
             container.gameObject.AddComponent<Find_PinataAndRopeContainer>();
@@ -130,8 +134,8 @@ namespace Player
             PinataSequencerTrigger pinataTrigger = trigger.AddComponent<PinataSequencerTrigger>();
             // A limb's hit does its speed (units a frame) over this in damage: an arm's swing at 0.18 takes 18 of its 100.
             Build.Set(pinataTrigger, "m_DamagePerUnitSpeed", 0.01f);
-            Area(trigger, new Vector2(1.3f, 1.3f));
-            Circle(trigger, 0.55f);
+            Build.Area(trigger, new Vector2(1.3f, 1.3f), TouchPriority);
+            Build.Circle(trigger, 0.55f, Vector2.zero);
             Build.Audio(trigger, "Audio_Tap");
         }
 
@@ -143,7 +147,8 @@ namespace Player
         static void CreateButtons(Transform game)
         {
             GameObject buttons = Build.Object("Buttons", game);
-            Transition(buttons, game, new Vector3(0f, -2.5f, 0f), 0.4f, buttons.transform);
+            Build.Transition(buttons, Build.Object("ButtonsIn", game).transform, Build.Object("ButtonsOut", game, new Vector3(0f, -2.5f, 0f)).transform,
+                0.4f, 6f, buttons.transform);
 
             Transform left = Build.Object("Left", buttons.transform, new Vector3(-1.7f, -3.2f, 0f)).transform;
             Build.Set(left.gameObject.AddComponent<PositionScreenEdgeAdjuster>(), "m_Edge", ScreenEdge.Down);
@@ -160,7 +165,7 @@ namespace Player
         static GameObject Button(Transform anchor, string name, params string[] sounds)
         {
             GameObject go = Build.Object(name, anchor, new Vector3(0f, 0.7f, -0.2f));
-            Area(go, new Vector2(1f, 0.8f));
+            Build.Area(go, new Vector2(1f, 0.8f), TouchPriority);
             Box(go, new Vector2(1f, 0.8f));
             Build.Audio(go, sounds);
             go.AddComponent<MeshAnimatorMultiplexer>();
@@ -222,8 +227,8 @@ namespace Player
             Balloon balloon = go.AddComponent<Balloon>();
             Build.Set(balloon, "m_Boyancy", 0.002f);
             // Above the pinata's touches: a balloon floats up past it.
-            Area(go, new Vector2(0.8f, 1f)).Priority = Robot.LimbTouchPriority + 20;
-            Circle(go, 0.4f);
+            Build.Area(go, new Vector2(0.8f, 1f), Robot.LimbTouchPriority + 20);
+            Build.Circle(go, 0.4f, Vector2.zero);
             Build.Audio(go, "Audio_Tap", "Audio_Hit");
             go.AddComponent<MeshAnimatorMultiplexer>();
             GameObject bounce = Build.Object("Bounce", go.transform);
@@ -255,57 +260,11 @@ namespace Player
             Build.Object("Right", go.transform, new Vector3(halfWidth, height, 0f)).AddComponent<TRight>();
         }
 
-        /// <summary>Moves the object in from the offset given (and back out to it), after the delay given.</summary>
-        static void Transition(GameObject go, Transform markers, Vector3 outOffset, float delay, Transform lookAt)
-        {
-            Build.Audio(go, "Audio_TransitionIn", "Audio_TransitionOut");
-            TransitionInOut transition = go.AddComponent<TransitionInOut>();
-            Vector3 position = go.transform.localPosition;
-            Build.Set(transition, "m_PositionIn", Build.Object(go.name + "In", markers, position).transform);
-            Build.Set(transition, "m_PositionOut", Build.Object(go.name + "Out", markers, position + outOffset).transform);
-            Build.Set(transition, "m_Delay", delay);
-            Build.Set(transition, "m_Ease", 6f);
-            Build.Set(transition, "m_RobotLookAtTransform", lookAt);
-        }
-
-        /// <summary>A touch area above the robot's limbs.</summary>
-        static TouchArea Area(GameObject go, Vector2 size)
-        {
-            TouchArea area = go.AddComponent<TouchArea>();
-            area.Bounds = new Bounds(Vector3.zero, size);
-            area.Priority = Robot.LimbTouchPriority + 10;
-            return area;
-        }
-
-        static void Circle(GameObject go, float radius)
-        {
-            go.AddComponent<CircleCollider2D>().isTrigger = true;
-            go.GetComponent<CircleCollider2D>().radius = radius;
-        }
-
         static void Box(GameObject go, Vector2 size)
         {
             BoxCollider2D box = go.AddComponent<BoxCollider2D>();
             box.isTrigger = true;
             box.size = size;
-        }
-
-        /// <summary>A robot with a head, and a claw or a spinner lying at each arm and leg, for a start in this spot.</summary>
-        static void CreateRobotStarter(Transform root)
-        {
-            GameObject go = Build.Object("RobotStarter", root, World.RobotOffset);
-            go.AddComponent<RobotStarter>();
-            RoboPuppet robot = Robot.BuildRobot("Robot", go.transform, Vector3.zero);
-            Robot.BuildHead("TwoEyedHead", go.transform, Prong(go.transform, robot, LimbType.Neck), FaceType.TwoEyed);
-            Robot.BuildSpinner("Spinner", go.transform, Prong(go.transform, robot, LimbType.ArmLeft));
-            Robot.BuildClaw("Claw", go.transform, Prong(go.transform, robot, LimbType.ArmRight));
-            Robot.BuildClaw("Claw", go.transform, Prong(go.transform, robot, LimbType.LegLeft));
-            Robot.BuildSpinner("Spinner", go.transform, Prong(go.transform, robot, LimbType.LegRight));
-        }
-
-        static Vector3 Prong(Transform starter, RoboPuppet robot, LimbType limb)
-        {
-            return starter.InverseTransformPoint(robot.FindLimbByType(limb).GetComponentInChildren<PartProng>().transform.position);
         }
 
         #endregion

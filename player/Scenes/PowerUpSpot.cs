@@ -40,7 +40,7 @@ namespace Player
 
             CreateRobotAnimators(root.transform);
             Build.ContinueButton(root.transform, new Vector3(3.5f, -2.4f, -3f), SpotType.CupcakeSpot);
-            CreateRobotStarter(root.transform);
+            Robot.BuildStarter(root.transform, new[] { LimbType.Neck, LimbType.ArmRight }, "TwoEyedHead", "Claw");
         }
 
         /// <summary>
@@ -53,21 +53,21 @@ namespace Player
             area.Bounds = new Bounds(new Vector3(0f, 0.2f, 0f), new Vector3(2f, 2.4f, 0f));
             area.Priority = 30;
             go.AddComponent<Generator>();
-            Art(go.transform, "Body", new Vector3(0f, -0.2f, 0.1f), new Vector3(1.6f, 1f, 1f));
+            Build.Art(go.transform, "Body", new Vector3(0f, -0.2f, 0.1f), new Vector3(1.6f, 1f, 1f));
 
             GeneratorFlywheel flywheel = Build.Object("Flywheel", go.transform, new Vector3(-0.4f, -0.2f, -0.01f)).AddComponent<GeneratorFlywheel>();
             flywheel.Damping = 0.04f;
             flywheel.Response = 0.1f;
             flywheel.FullPowerRotationVelocity = 20f;
-            Art(flywheel.transform, "Wheel", Vector3.zero, new Vector3(0.8f, 0.8f, 1f));
+            Build.Art(flywheel.transform, "Wheel", Vector3.zero, new Vector3(0.8f, 0.8f, 1f));
 
             GeneratorCrank crank = Build.Object("Crank", go.transform, new Vector3(0.45f, -0.2f, -0.02f)).AddComponent<GeneratorCrank>();
             crank.RotationsPerScroll = 3;
             crank.ScrollPerTap = 90f;
             crank.ScrollResponse = 0.2f;
             crank.StartScrollTarget = 0f;
-            Art(crank.transform, "Handle", new Vector3(0.2f, 0f, 0f), new Vector3(0.4f, 0.1f, 1f));
-            Art(crank.transform, "Knob", new Vector3(0.4f, 0f, -0.01f), new Vector3(0.15f, 0.15f, 1f));
+            Build.Art(crank.transform, "Handle", new Vector3(0.2f, 0f, 0f), new Vector3(0.4f, 0.1f, 1f));
+            Build.Art(crank.transform, "Knob", new Vector3(0.4f, 0f, -0.01f), new Vector3(0.15f, 0.15f, 1f));
 
             Rod(go.transform, "RodLeft", -0.6f, 4f);
             Rod(go.transform, "RodRight", 0.6f, -4f);
@@ -91,10 +91,7 @@ namespace Player
             renderer.WiggleVelocity = 12f;
 
             GameObject latch = Build.Object("Latch", go.transform, new Vector3(0f, -0.6f, -0.03f));
-            TouchArea latchArea = latch.AddComponent<TouchArea>();
-            latchArea.Bounds = new Bounds(Vector3.zero, new Vector3(0.7f, 0.4f, 0f));
-            latchArea.Priority = 40;
-            latchArea.enabled = false;
+            Build.Area(latch, new Vector2(0.7f, 0.4f), 40).enabled = false;
             GameObject view = Build.Object("ActiveView", latch.transform);
             view.transform.localScale = new Vector3(0.6f, 0.3f, 1f);
             Build.Quad(view);
@@ -117,7 +114,7 @@ namespace Player
             rod.ShakeFreq = 3f;
             Build.Object("Foot", go.transform).AddComponent<GeneratorRodFoot>();
             Build.Object("Cap", go.transform, new Vector3(0f, 1.3f, 0f)).AddComponent<GeneratorRodCap>();
-            Art(go.transform, "Shaft", new Vector3(0f, 0.65f, 0.01f), new Vector3(0.1f, 1.3f, 1f));
+            Build.Art(go.transform, "Shaft", new Vector3(0f, 0.65f, 0.01f), new Vector3(0.1f, 1.3f, 1f));
         }
 
         /// <summary>The master forwards to its children: the pose and sway with power, and the jolts while cranking.</summary>
@@ -147,25 +144,6 @@ namespace Player
             jolt.JoltThreshold = 0.5f;
             jolt.JoltInterval = 20;
             jolt.JoltRadiusRange = 0.4f;
-        }
-
-        /// <summary>A robot with a head and a claw lying by its neck and right arm, for a start in this spot.</summary>
-        static void CreateRobotStarter(Transform root)
-        {
-            GameObject go = Build.Object("RobotStarter", root, World.RobotOffset);
-            go.AddComponent<RobotStarter>();
-            RoboPuppet robot = Robot.BuildRobot("Robot", go.transform, Vector3.zero);
-            Vector3 neck = robot.FindLimbByType(LimbType.Neck).GetComponentInChildren<PartProng>().transform.position;
-            Vector3 arm = robot.FindLimbByType(LimbType.ArmRight).GetComponentInChildren<PartProng>().transform.position;
-            Robot.BuildHead("TwoEyedHead", go.transform, go.transform.InverseTransformPoint(neck), FaceType.TwoEyed);
-            Robot.BuildClaw("Claw", go.transform, go.transform.InverseTransformPoint(arm));
-        }
-
-        static void Art(Transform parent, string name, Vector3 localPosition, Vector3 localScale)
-        {
-            GameObject go = Build.Object(name, parent, localPosition);
-            go.transform.localScale = localScale;
-            Build.Quad(go);
         }
     }
 }

@@ -1,6 +1,7 @@
 using CalterelTouch;
 using JalteTra;
 using MelvoRo;
+using Robots.Core;
 using Robots.Robot;
 using TalveLio;
 using UnityEngine;
@@ -14,6 +15,7 @@ namespace Player
     ///   torso its prongs rest at about (0, 1.8) (neck), (+-1.3, 0.5) (arms) and (+-0.42, -0.84) (legs); a head on the
     ///   neck reaches up to about 2.8.
     /// - Prefab(name): the same robot kept outside every scene (Host.Prefab), to be instantiated.
+    /// - BuildStarter(spot, limbs, parts): a spot's RobotStarter with a robot and loose parts at its prongs.
     /// - BuildLimb(...): one limb with all its controllers, a Bezier and a prong (the robot's five, a dispenser's one).
     /// - BuildHead(name, parent, localPosition, faceType), BuildSpinner, BuildClaw, BuildEmittingPart: parts, unattached.
     ///   Parts reach out along their local +x from their origin (where the prong holds them). Their TouchArea has no
@@ -69,6 +71,32 @@ namespace Player
             BuildBoltEmitter(t, new Vector3(0f, 0.5f * torsoLength, -0.5f));
             BuildBehaviours(t);
             return robot;
+        }
+
+        /// <summary>
+        /// The robot starter of a spot started alone, at the world robot's place: its RobotStarter and robot, then the
+        /// parts named ("TwoEyedHead", "Spinner" or "Claw"), in the order given, each lying at the prong of its limb.
+        /// </summary>
+        public static void BuildStarter(Transform spot, LimbType[] limbs, params string[] parts)
+        {
+            GameObject go = Build.Object("RobotStarter", spot, World.RobotOffset);
+            go.AddComponent<RobotStarter>();
+            RoboPuppet robot = BuildRobot("Robot", go.transform, Vector3.zero);
+            for (int i = 0; i < parts.Length; i++)
+            {
+                Vector3 prong = ProngPosition(go.transform, robot, limbs[i]);
+                switch (parts[i])
+                {
+                    case "Spinner": BuildSpinner(parts[i], go.transform, prong); break;
+                    case "Claw": BuildClaw(parts[i], go.transform, prong); break;
+                    default: BuildHead(parts[i], go.transform, prong, FaceType.TwoEyed); break;
+                }
+            }
+        }
+
+        static Vector3 ProngPosition(Transform starter, RoboPuppet robot, LimbType limb)
+        {
+            return starter.InverseTransformPoint(robot.FindLimbByType(limb).GetComponentInChildren<PartProng>().transform.position);
         }
 
         /// <summary>The torso pivots at its base; its neck socket (the top) is sprung to an anchor.</summary>
@@ -209,7 +237,7 @@ namespace Player
             loader.FaceType = faceType;
             foreach (FaceExpressionType type in FaceUtil.FaceExpressionTypes)
                 loader.SetReference(type, Build.Set(new ResourceReference(), "m_ResourcePath", ExpressionPath(faceType, type)));
-            Art(head.transform, "Shape", new Vector3(0.5f, 0f, 0f), Vector3.one);
+            Build.Art(head.transform, "Shape", new Vector3(0.5f, 0f, 0f), Vector3.one);
 
             GameObject face = Build.Object("Face", head.transform, new Vector3(0.5f, 0f, -0.01f));
             face.transform.localRotation = Quaternion.Euler(0f, 0f, -90f);
@@ -234,7 +262,7 @@ namespace Player
         {
             Spinner spinner = BuildPart<Spinner>(name, parent, localPosition, 0.7f);
             spinner.gameObject.AddComponent<PartMotor>();
-            Art(spinner.transform, "Axle", new Vector3(0.2f, 0f, 0f), new Vector3(0.4f, 0.15f, 1f));
+            Build.Art(spinner.transform, "Axle", new Vector3(0.2f, 0f, 0f), new Vector3(0.4f, 0.15f, 1f));
             GameObject wheel = Build.Object("Wheel", spinner.transform, new Vector3(0.4f, 0f, -0.01f));
             wheel.transform.localScale = new Vector3(0.6f, 0.6f, 1f);
             Build.Quad(wheel);
@@ -247,7 +275,7 @@ namespace Player
         {
             Claw claw = BuildPart<Claw>(name, parent, localPosition, 0.7f);
             claw.gameObject.AddComponent<PartMotor>();
-            Art(claw.transform, "Palm", new Vector3(0.2f, 0f, 0f), new Vector3(0.4f, 0.4f, 1f));
+            Build.Art(claw.transform, "Palm", new Vector3(0.2f, 0f, 0f), new Vector3(0.4f, 0.4f, 1f));
             Finger(claw.transform, "FingerUpper", 0.1f, 25f);
             Finger(claw.transform, "FingerLower", -0.1f, -25f);
             return claw;
@@ -258,7 +286,7 @@ namespace Player
         {
             EmittingPart part = BuildPart<EmittingPart>(name, parent, localPosition, 0.7f);
             part.gameObject.AddComponent<PartMotor>();
-            Art(part.transform, "Horn", new Vector3(0.35f, 0f, 0f), new Vector3(0.7f, 0.4f, 1f));
+            Build.Art(part.transform, "Horn", new Vector3(0.35f, 0f, 0f), new Vector3(0.7f, 0.4f, 1f));
             GameObject go = Build.Object("Emitter", part.transform, new Vector3(0.5f, 0f, 0f));
             Emitter_MikeStars emitter = go.AddComponent<Emitter_MikeStars>();
             emitter.Ratio = 0.005f;
@@ -292,10 +320,7 @@ namespace Player
             T part = go.AddComponent<T>();
             Build.Set(go.AddComponent<TouchArea>(), "m_Bounds", new Bounds(new Vector3(0.5f * size, 0f, 0f), new Vector3(size, size, 0f)));
             // The trigger circle is on a child, as Part.Collider looks for it (and a cupcake knows a head by it).
-            CircleCollider2D collider = Build.Object("Collider", go.transform).AddComponent<CircleCollider2D>();
-            collider.isTrigger = true;
-            collider.radius = 0.5f * size;
-            collider.offset = new Vector2(0.5f * size, 0f);
+            Build.Circle(Build.Object("Collider", go.transform), 0.5f * size, new Vector2(0.5f * size, 0f));
             return part;
         }
 
@@ -304,14 +329,7 @@ namespace Player
             GameObject go = Build.Object(name, claw, new Vector3(0.35f, y, -0.01f));
             go.transform.localRotation = Quaternion.Euler(0f, 0f, angle);
             go.AddComponent<ClawFinger>().Ratio = 0.5f;
-            Art(go.transform, "Art", new Vector3(0.15f, 0f, 0f), new Vector3(0.3f, 0.08f, 1f));
-        }
-
-        static void Art(Transform parent, string name, Vector3 localPosition, Vector3 localScale)
-        {
-            GameObject go = Build.Object(name, parent, localPosition);
-            go.transform.localScale = localScale;
-            Build.Quad(go);
+            Build.Art(go.transform, "Art", new Vector3(0.15f, 0f, 0f), new Vector3(0.3f, 0.08f, 1f));
         }
 
         #endregion

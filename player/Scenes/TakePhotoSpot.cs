@@ -46,7 +46,7 @@ namespace Player
             controller.PackingExpressions = new List<FaceExpressionType> { FaceExpressionType.Whoa, FaceExpressionType.Shocked, FaceExpressionType.Worried };
             CreateSequences(root.transform, controller, rig, button, box);
 
-            CreateRobotStarter(root.transform);
+            Robot.BuildStarter(root.transform, new[] { LimbType.Neck, LimbType.ArmLeft, LimbType.ArmRight }, "TwoEyedHead", "Spinner", "Claw");
         }
 
         /// <summary>The camera that frames the robot for its photo, with the device's photo plug-in on it.</summary>
@@ -71,10 +71,8 @@ namespace Player
 
             GameObject button = Build.Object("PhotoButton", go.transform, new Vector3(3.6f, -2.6f, 0f));
             Build.Quad(button);
-            TouchArea area = button.AddComponent<TouchArea>();
-            area.Bounds = new Bounds(Vector3.zero, new Vector3(1.2f, 1.2f, 0f));
             // Above the robot's limbs, which lie under the viewfinder too.
-            area.Priority = Robot.LimbTouchPriority + 10;
+            TouchArea area = Build.Area(button, new Vector2(1.2f, 1.2f), Robot.LimbTouchPriority + 10);
             area.enabled = false;
             button.AddComponent<PhotoButton>();
 
@@ -199,22 +197,6 @@ namespace Player
             photo.PhotoRenderer = Build.Quad(picture);
             go.SetActive(false);
             return photo;
-        }
-
-        /// <summary>A robot with a head, a spinner and a claw lying by its neck and arms, for a start in this spot.</summary>
-        static void CreateRobotStarter(Transform root)
-        {
-            GameObject go = Build.Object("RobotStarter", root, World.RobotOffset);
-            go.AddComponent<RobotStarter>();
-            RoboPuppet robot = Robot.BuildRobot("Robot", go.transform, Vector3.zero);
-            Robot.BuildHead("TwoEyedHead", go.transform, ProngPosition(go.transform, robot, LimbType.Neck), FaceType.TwoEyed);
-            Robot.BuildSpinner("Spinner", go.transform, ProngPosition(go.transform, robot, LimbType.ArmLeft));
-            Robot.BuildClaw("Claw", go.transform, ProngPosition(go.transform, robot, LimbType.ArmRight));
-        }
-
-        static Vector3 ProngPosition(Transform starter, RoboPuppet robot, LimbType limb)
-        {
-            return starter.InverseTransformPoint(robot.FindLimbByType(limb).GetComponentInChildren<PartProng>().transform.position);
         }
     }
 }
