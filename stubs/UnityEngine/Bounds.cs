@@ -25,31 +25,27 @@ namespace UnityEngine
         public Vector3 size
         {
             get { return m_Extents * 2f; }
-            set { m_Extents = value * 0.5f; }
         }
 
         public Vector3 extents
         {
             get { return m_Extents; }
-            set { m_Extents = value; }
         }
 
         public Vector3 min
         {
             get { return center - extents; }
-            set { SetMinMax(value, max); }
         }
 
         public Vector3 max
         {
             get { return center + extents; }
-            set { SetMinMax(min, value); }
         }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
-            extents = (max - min) * 0.5f;
-            center = min + extents;
+            m_Extents = (max - min) * 0.5f;
+            m_Center = min + m_Extents;
         }
 
         public void Encapsulate(Vector3 point)
@@ -106,13 +102,11 @@ namespace UnityEngine
         public float x
         {
             get { return m_XMin; }
-            set { m_XMin = value; }
         }
 
         public float y
         {
             get { return m_YMin; }
-            set { m_YMin = value; }
         }
 
         public Vector2 min
@@ -130,19 +124,16 @@ namespace UnityEngine
         public float width
         {
             get { return m_Width; }
-            set { m_Width = value; }
         }
 
         public float height
         {
             get { return m_Height; }
-            set { m_Height = value; }
         }
 
         public Vector2 size
         {
             get { return new Vector2(m_Width, m_Height); }
-            set { m_Width = value.x; m_Height = value.y; }
         }
 
         public float xMin

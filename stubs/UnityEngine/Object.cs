@@ -8,14 +8,7 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
         HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
         HideAndDontSave = 61
     }
 
@@ -89,12 +82,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

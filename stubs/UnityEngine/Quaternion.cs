@@ -150,11 +150,6 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             float fMag = forward.magnitude;

@@ -29,11 +29,7 @@ namespace UnityEngine
             set { m_Colors = (Color[])value.Clone(); }
         }
 
-        public Bounds bounds
-        {
-            get { return m_Bounds; }
-            set { m_Bounds = value; }
-        }
+        public Bounds bounds { get { return m_Bounds; } }
 
         public void SetVertices(List<Vector3> inVertices)
         {
@@ -220,7 +216,6 @@ namespace UnityEngine
                 }
                 return m_Materials[0];
             }
-            set { sharedMaterial = value; }
         }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)

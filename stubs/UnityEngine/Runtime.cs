@@ -11,19 +11,17 @@ namespace UnityEngine
         public const float FixedStep = 1f / 60f;
         private static double s_Time;
 
-        public static float timeScale { get; set; } = 1f;
         public static float time { get { return (float)s_Time; } }
-        public static float deltaTime { get { return FixedStep * timeScale; } }
+        public static float deltaTime { get { return FixedStep; } }
 
         internal static void Advance()
         {
-            s_Time += (double)FixedStep * timeScale;
+            s_Time += FixedStep;
         }
 
         internal static void Reset()
         {
             s_Time = 0;
-            timeScale = 1f;
         }
     }
 
@@ -39,7 +37,6 @@ namespace UnityEngine
         private static Vector3 s_Position;
         private static bool s_Held;
         private static bool s_Down;
-        private static bool s_Up;
 
         public static Vector3 mousePosition { get { return s_Position; } }
 
@@ -51,11 +48,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && s_Down;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && s_Up;
         }
 
         internal static void Press(Vector2 position)
@@ -73,7 +65,6 @@ namespace UnityEngine
         internal static void Release()
         {
             s_Held = false;
-            s_Up = true;
         }
 
         internal static bool Held { get { return s_Held; } }
@@ -81,13 +72,12 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             s_Down = false;
-            s_Up = false;
         }
 
         internal static void Reset()
         {
             s_Position = Vector3.zero;
-            s_Held = s_Down = s_Up = false;
+            s_Held = s_Down = false;
         }
     }
 

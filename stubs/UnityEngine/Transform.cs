@@ -76,7 +76,6 @@ namespace UnityEngine
         public Vector3 right
         {
             get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
         }
 
         public Vector3 up
@@ -88,7 +87,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 TransformPoint(Vector3 point)
