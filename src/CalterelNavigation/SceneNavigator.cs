@@ -51,11 +51,6 @@ namespace CalterelNavigation
             get { return m_Arrived = m_Arrived ?? new List<SceneController>(); }
         }
 
-        SceneTransition Transition
-        {
-            get { return GetComponent<SceneTransition>(); }
-        }
-
         #endregion
 
         #region Methods
@@ -83,7 +78,7 @@ namespace CalterelNavigation
             {
                 Arrived.Remove(sceneController);
                 if (sceneController)
-                    sceneController.OnSceneDidTransitionIn(sceneController, Transition);
+                    sceneController.OnSceneDidTransitionIn(sceneController, null);
             }
         }
 
@@ -97,7 +92,7 @@ namespace CalterelNavigation
 
             m_Navigation = null;
             foreach (SceneController sceneController in FindObjectsOfType<SceneController>())
-                sceneController.OnSceneDidTransitionIn(sceneController, Transition);
+                sceneController.OnSceneDidTransitionIn(sceneController, null);
         }
 
         #endregion

@@ -19,13 +19,11 @@ namespace MelvoRo
 		public MeshAnimationFrame[] Frames
 		{
 			get { return m_Frames; }
-			set { m_Frames = value; }
 		}
 
 		public int FramesPerSecond
 		{
 			get { return m_FramesPerSecond; }
-			set { m_FramesPerSecond = value; }
 		}
 		#endregion
 	}
