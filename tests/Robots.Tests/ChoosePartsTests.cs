@@ -9,20 +9,9 @@ namespace Robots.Tests
 {
     public class ChoosePartsTests : GameTest
     {
-
-        static WorldController World
-        {
-            get { return Object.FindObjectOfType<WorldController>(); }
-        }
-
-        static RoboPuppet Robot
-        {
-            get { return World.RobotController.Robot; }
-        }
-
         static PartProng Prong(LimbType type)
         {
-            return Robot.FindLimbByType(type).Prong;
+            return WorldPlay.Robot.FindLimbByType(type).Prong;
         }
 
         static PartDispenser Dispenser(string category)
@@ -58,7 +47,7 @@ namespace Robots.Tests
 
             WorldPlay.Tap(spot.ContinueButton);
             Host.Run(0.5f);
-            Assert.Equal(SpotType.PowerUpSpot, World.SpotType);
+            Assert.Equal(SpotType.PowerUpSpot, WorldPlay.World.SpotType);
             Assert.Equal("BlankPart", Prong(LimbType.LegLeft).AttachedPart.name);
             Assert.Same(head, Prong(LimbType.Neck).AttachedPart);
         }
@@ -73,7 +62,7 @@ namespace Robots.Tests
 
             Assert.Same(second, Prong(LimbType.Neck).AttachedPart);
             Assert.Same(first, Dispenser("Heads").Limb.Prong.AttachedPart);
-            Assert.False(Robot.ContainsPart(first));
+            Assert.False(WorldPlay.Robot.ContainsPart(first));
         }
 
         [Fact]
@@ -82,7 +71,7 @@ namespace Robots.Tests
             ChoosePartsSpotController spot = WorldPlay.GoToParts();
             WorldPlay.Tap(spot.ContinueButton);
             Host.Run(0.5f);
-            Assert.Equal(SpotType.ChoosePartsSpot, World.SpotType);
+            Assert.Equal(SpotType.ChoosePartsSpot, WorldPlay.World.SpotType);
 
             Part loose = Bring("Claws", Prong(LimbType.ArmRight));
             WorldPlay.DragAndDrop(loose.Collider.bounds.center, loose.Collider.bounds.center + new Vector3(1f, 2.5f));
@@ -93,7 +82,7 @@ namespace Robots.Tests
 
             WorldPlay.Tap(spot.ContinueButton);
             Host.Run(0.5f);
-            Assert.Equal(SpotType.ChoosePartsSpot, World.SpotType);
+            Assert.Equal(SpotType.ChoosePartsSpot, WorldPlay.World.SpotType);
         }
 
         [Fact]
@@ -102,35 +91,17 @@ namespace Robots.Tests
             WorldPlay.GoToParts();
             TorsoSkinDispenser dispenser = Object.FindObjectOfType<TorsoSkinDispenser>();
             TorsoSkin first = dispenser.CurrentSkin;
-            Vector2 torso = Robot.Torso.Shape.Bounds.center;
+            Vector2 torso = WorldPlay.Robot.Torso.Shape.Bounds.center;
 
             WorldPlay.DragAndDrop(first.transform.position, torso);
-            Assert.Same(Robot, first.AttachedRobot);
-            Assert.Same(Robot.Torso.transform, first.transform.parent);
+            Assert.Same(WorldPlay.Robot, first.AttachedRobot);
+            Assert.Same(WorldPlay.Robot.Torso.transform, first.transform.parent);
 
             TorsoSkin second = dispenser.CurrentSkin;
             WorldPlay.DragAndDrop(second.transform.position, torso);
-            Assert.Same(Robot, second.AttachedRobot);
+            Assert.Same(WorldPlay.Robot, second.AttachedRobot);
             Assert.False(first.IsAttached);
-            Assert.Single(Robot.Torso.GetComponentsInChildren<TorsoSkin>());
-        }
-
-        [Fact]
-        public void TheWorldsRobotHereFollowsADraggedLimbAndBurstsBoltsWhenItsTorsoIsTapped()
-        {
-            WorldPlay.Start("ChoosePartsSpot");
-            RoboLimb arm = Robot.FindLimbByType(LimbType.ArmLeft);
-            Vector2 finger = arm.EndPoint + new Vector2(-0.5f, 0.5f);
-
-            RobotWorld.Drag(arm.EndPoint, finger, 20);
-            Host.Run(0.5f);
-            Assert.True(Vector2.Distance(finger, arm.EndPoint) < 0.05f);
-            RobotWorld.Release();
-            Host.Run(1f);
-
-            Assert.DoesNotContain("♪ Bolt", Host.Printed);
-            RobotWorld.Tap(Robot.Torso.Shape.Bounds.center);
-            Assert.Contains("♪ Bolt", Host.Printed);
+            Assert.Single(WorldPlay.Robot.Torso.GetComponentsInChildren<TorsoSkin>());
         }
     }
 }

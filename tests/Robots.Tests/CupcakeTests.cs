@@ -24,11 +24,6 @@ namespace Robots.Tests
             get { return Object.FindObjectOfType<CupcakeSpotController>(); }
         }
 
-        static RoboPuppet Robot
-        {
-            get { return Object.FindObjectOfType<WorldController>().RobotController.Robot; }
-        }
-
         static Vector2 At(float x, float y)
         {
             return (Vector2)Spot.Transform.position + new Vector2(x, y);
@@ -141,7 +136,7 @@ namespace Robots.Tests
         {
             Start();
             Transform module = Cupcakes[0].Transform.parent;
-            Spinner spinner = Robot.FindLimbByType(LimbType.ArmLeft).Prong.AttachedPart as Spinner;
+            Spinner spinner = WorldPlay.Robot.FindLimbByType(LimbType.ArmLeft).Prong.AttachedPart as Spinner;
 
             Color colour = Cupcakes[0].GetComponentInChildren<Find_CupcakeColor>().Color;
             Cupcake cupcake = DragOff(Smash, At(-2.6f, 0.2f));
@@ -155,7 +150,7 @@ namespace Robots.Tests
             Cupcake crumbs = module.GetComponentInChildren<Cupcake>();
             Assert.Equal("Crums", Animation(crumbs));
             Assert.False(crumbs.TouchArea.enabled);
-            Assert.Contains(Robot.GetFaceExpressionType(), new[] { FaceExpressionType.Laugh, FaceExpressionType.Kawaii, FaceExpressionType.Giggle, FaceExpressionType.Happy });
+            Assert.Contains(WorldPlay.Robot.GetFaceExpressionType(), new[] { FaceExpressionType.Laugh, FaceExpressionType.Kawaii, FaceExpressionType.Giggle, FaceExpressionType.Happy });
             RobotWorld.Release();
         }
 
@@ -165,12 +160,12 @@ namespace Robots.Tests
             Start();
             Cupcake eaten = DragOff(Miss, At(0f, 1.2f));
             Host.Run(1f);
-            Assert.All(Robot.Limbs, limb => Assert.Null(limb.Triggerer.TargetTrigger));
+            Assert.All(WorldPlay.Robot.Limbs, limb => Assert.Null(limb.Triggerer.TargetTrigger));
             RobotWorld.Release();
 
             Assert.False(eaten.gameObject.activeSelf);
             Assert.Equal(1, Played("Audio_CupcakeSmash"));
-            Assert.Equal(FaceExpressionType.Silly, Robot.GetFaceExpressionType());
+            Assert.Equal(FaceExpressionType.Silly, WorldPlay.Robot.GetFaceExpressionType());
 
             Swipe(-2.4f, -1.4f);
             Host.Run(1.5f);
@@ -224,11 +219,11 @@ namespace Robots.Tests
             Start();
             List<FaceExpressionType> faces = new List<FaceExpressionType>();
             HashSet<Transform> looks = new HashSet<Transform>();
-            Head head = Robot.Heads.Single();
+            Head head = WorldPlay.Robot.Heads.Single();
             for (int i = 0; i < 40; i++)
             {
                 Host.Run(0.5f);
-                faces.Add(Robot.GetFaceExpressionType());
+                faces.Add(WorldPlay.Robot.GetFaceExpressionType());
                 looks.Add(head.FaceLook.TargetTransform);
             }
 
@@ -256,8 +251,8 @@ namespace Robots.Tests
             SequencerTrigger[] triggers = Spot.GetComponentsInChildren<SequencerTrigger>(true);
             Assert.All(triggers, t => Assert.False(t.IsSequencerEnabled));
             Assert.All(triggers, t => Assert.False(t.gameObject.activeSelf));
-            Assert.All(Robot.Limbs, limb => Assert.Null(limb.Triggerer.TargetTrigger));
-            Assert.Contains(Robot.GetFaceExpressionType(), new[] { FaceExpressionType.Shocked, FaceExpressionType.Giggle });
+            Assert.All(WorldPlay.Robot.Limbs, limb => Assert.Null(limb.Triggerer.TargetTrigger));
+            Assert.Contains(WorldPlay.Robot.GetFaceExpressionType(), new[] { FaceExpressionType.Shocked, FaceExpressionType.Giggle });
         }
 
         [Fact]
@@ -269,7 +264,7 @@ namespace Robots.Tests
             Assert.Equal(4, Played("Audio_NextItem"));
 
             Cupcake cupcake = Cupcakes.Last();
-            RoboLimb arm = Robot.FindLimbByType(LimbType.ArmLeft);
+            RoboLimb arm = WorldPlay.Robot.FindLimbByType(LimbType.ArmLeft);
             RobotWorld.Drag(arm.EndPoint, (Vector2)cupcake.Transform.position + new Vector2(0f, -0.5f), 2);
             Host.Run(0.2f);
             RobotWorld.Release();

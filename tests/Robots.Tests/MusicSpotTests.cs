@@ -11,11 +11,6 @@ namespace Robots.Tests
 {
     public class MusicSpotTests : GameTest
     {
-        static WorldController World
-        {
-            get { return UnityEngine.Object.FindObjectOfType<WorldController>(); }
-        }
-
         static MusicSpotController Start()
         {
             WorldPlay.Start("MusicSpot");
@@ -46,7 +41,7 @@ namespace Robots.Tests
         {
             MusicSpotController spot = Start();
 
-            Assert.Equal(SpotType.MusicSpot, World.SpotType);
+            Assert.Equal(SpotType.MusicSpot, WorldPlay.World.SpotType);
             Button_ExecuteIntrument[] buttons = UnityEngine.Object.FindObjectsOfType<Button_ExecuteIntrument>();
             Assert.Equal(4, buttons.Length);
             foreach (Button_ExecuteIntrument button in buttons)
@@ -70,7 +65,7 @@ namespace Robots.Tests
             Start();
             Button_ExecuteIntrument button = Button("UpperRightButton");
             MusicInstrument instrument = Shown(button);
-            RoboPuppet robot = World.RobotController.Robot;
+            RoboPuppet robot = WorldPlay.Robot;
             RoboLimb arm = robot.FindLimbByType(LimbType.ArmRight);
 
             RobotWorld.Press(button.Position);
@@ -119,7 +114,7 @@ namespace Robots.Tests
         {
             MusicSpotController spot = Start();
             Button_ExecuteIntrument button = Button("UpperRightButton");
-            RoboLimb arm = World.RobotController.Robot.FindLimbByType(LimbType.ArmRight);
+            RoboLimb arm = WorldPlay.Robot.FindLimbByType(LimbType.ArmRight);
 
             WorldPlay.Tap(spot.ContinueButton);
             RobotWorld.Tap(button.Position);
@@ -128,7 +123,7 @@ namespace Robots.Tests
             Assert.False(arm.Triggerer.IsReachedTarget);
             Host.Run(0.4f);
 
-            Assert.Equal(SpotType.TakePhotoSpot, World.SpotType);
+            Assert.Equal(SpotType.TakePhotoSpot, WorldPlay.World.SpotType);
             Assert.Null(arm.Triggerer.TargetTrigger);
             Assert.All(UnityEngine.Object.FindObjectsOfType<Button_ExecuteIntrument>(), b => Assert.False(b.IsSequencerEnabled));
         }

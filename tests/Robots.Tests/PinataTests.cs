@@ -16,8 +16,6 @@ namespace Robots.Tests
         static readonly FaceExpressionType[] Cheerful = { FaceExpressionType.Laugh, FaceExpressionType.Kawaii, FaceExpressionType.Giggle, FaceExpressionType.Happy };
         static readonly FaceExpressionType[] Exhausted = { FaceExpressionType.Derp, FaceExpressionType.Dizzy, FaceExpressionType.Silly };
 
-        static WorldController World { get { return Object.FindObjectOfType<WorldController>(); } }
-        static RoboPuppet Robot { get { return World.RobotController.Robot; } }
         static Pinata Pinata { get { return Object.FindObjectOfType<Pinata>(); } }
         static PinataSequencerTrigger Trigger { get { return Object.FindObjectOfType<PinataSequencerTrigger>(); } }
 
@@ -52,7 +50,7 @@ namespace Robots.Tests
         public void ThePinataSwingsInOnItsRopeAndTheContinueButtonShows()
         {
             PinataSpotController spot = StartHere();
-            Assert.Equal(SpotType.PinataSpot, World.SpotType);
+            Assert.Equal(SpotType.PinataSpot, WorldPlay.World.SpotType);
             Assert.Equal(ContinueButton.States.Showing, spot.ContinueButton.State);
             PinataPhysics physics = Pinata.GetComponent<PinataPhysics>();
 
@@ -79,14 +77,14 @@ namespace Robots.Tests
             Assert.Equal(0, DamageFrame);
 
             HoldPinata(0.3f);
-            Assert.Contains(Robot.Limbs, l => l.Triggerer.TargetTrigger == Trigger);
+            Assert.Contains(WorldPlay.Robot.Limbs, l => l.Triggerer.TargetTrigger == Trigger);
             RunUntil(() => Sounds(printed).Length > 1);
             RobotWorld.Release();
 
             Assert.Equal(new[] { "♪ Audio_Tap", "♪ Audio_Hit" }, Sounds(printed));
             Assert.InRange(DamageFrame, 1, 10);
             Assert.True(Active<Confetti>() > 0);
-            Assert.Contains(Robot.GetFaceExpressionType(), Cheerful);
+            Assert.Contains(WorldPlay.Robot.GetFaceExpressionType(), Cheerful);
         }
 
         [Fact]
@@ -150,7 +148,7 @@ namespace Robots.Tests
 
             Assert.Equal(new[] { "♪ Audio_ButtonPress", "♪ Audio_Hit", "♪ Audio_Hit_Party" }, Sounds(printed));
             Assert.Equal(35, Active<Confetti>());
-            Assert.Contains(Robot.GetFaceExpressionType(), Cheerful);
+            Assert.Contains(WorldPlay.Robot.GetFaceExpressionType(), Cheerful);
             Host.Run(3f);
             Assert.Equal(0, Active<Confetti>());
         }
@@ -165,11 +163,11 @@ namespace Robots.Tests
 
             WorldPlay.Tap(spot.ContinueButton);
             Host.Run(0.5f);
-            Assert.Equal(SpotType.TakePhotoSpot, World.SpotType);
+            Assert.Equal(SpotType.TakePhotoSpot, WorldPlay.World.SpotType);
             Assert.False(balloon.IsSequencerEnabled);
             Assert.Equal(0, Active<Balloon>());
             Assert.All(spot.GetComponentsInChildren<SequencerTrigger>(true), t => Assert.False(t.IsSequencerEnabled));
-            Assert.All(Robot.Limbs, l => Assert.Null(l.Triggerer.TargetTrigger));
+            Assert.All(WorldPlay.Robot.Limbs, l => Assert.Null(l.Triggerer.TargetTrigger));
         }
 
         [Fact]
@@ -204,14 +202,14 @@ namespace Robots.Tests
             Assert.Equal(50, Active<Confetti>());
             Host.Run(0.25f);
             confetti.ShootConfettiParty();
-            Assert.DoesNotContain(Robot.GetFaceExpressionType(), Exhausted);
+            Assert.DoesNotContain(WorldPlay.Robot.GetFaceExpressionType(), Exhausted);
 
             for (int i = 0; i < 5; i++)
             {
                 Host.Step();
                 confetti.ShootConfettiParty();
             }
-            Assert.Contains(Robot.GetFaceExpressionType(), Exhausted);
+            Assert.Contains(WorldPlay.Robot.GetFaceExpressionType(), Exhausted);
         }
 
         [Fact]

@@ -11,20 +11,9 @@ namespace Robots.Tests
 {
     public class PowerUpTests : GameTest
     {
-
-        static WorldController World
-        {
-            get { return Object.FindObjectOfType<WorldController>(); }
-        }
-
-        static RoboPuppet Robot
-        {
-            get { return World.RobotController.Robot; }
-        }
-
         static PowerUpSpotController Spot
         {
-            get { return (PowerUpSpotController)World.GetSpotController(SpotType.PowerUpSpot); }
+            get { return (PowerUpSpotController)WorldPlay.World.GetSpotController(SpotType.PowerUpSpot); }
         }
 
         static Generator Generator
@@ -65,7 +54,7 @@ namespace Robots.Tests
 
         static bool IsCharged()
         {
-            return Spot.ChargedExpresions.Contains(Robot.GetFaceExpressionType());
+            return Spot.ChargedExpresions.Contains(WorldPlay.Robot.GetFaceExpressionType());
         }
 
         [Fact]
@@ -73,7 +62,7 @@ namespace Robots.Tests
         {
             ChoosePartsSpotController parts = WorldPlay.GoToParts();
             Part head = Object.FindObjectsOfType<PartDispenser>().Single(d => d.name == "Heads").Limb.Prong.AttachedPart;
-            WorldPlay.DragAndDrop(head.Collider.bounds.center, Robot.FindLimbByType(LimbType.Neck).Prong.Position);
+            WorldPlay.DragAndDrop(head.Collider.bounds.center, WorldPlay.Robot.FindLimbByType(LimbType.Neck).Prong.Position);
             WorldPlay.Tap(parts.ContinueButton);
 
             List<float> heights = new List<float>();
@@ -83,13 +72,13 @@ namespace Robots.Tests
                 if (Generator) heights.Add(Generator.transform.position.y);
             }
 
-            Assert.Equal(SpotType.PowerUpSpot, World.SpotType);
+            Assert.Equal(SpotType.PowerUpSpot, WorldPlay.World.SpotType);
             Assert.Equal(-6f, heights.First(), 3);
             Assert.Equal(-1.5f, heights.Last(), 3);
             Assert.Contains("♪ Generator Arc", Host.Printed);
-            Assert.Same(head, Robot.FindLimbByType(LimbType.Neck).Prong.AttachedPart);
-            Assert.False(Robot.IsLimbsPoseable);
-            Assert.Equal(0f, Robot.Torso.Animator.PlaybackSpeed);
+            Assert.Same(head, WorldPlay.Robot.FindLimbByType(LimbType.Neck).Prong.AttachedPart);
+            Assert.False(WorldPlay.Robot.IsLimbsPoseable);
+            Assert.Equal(0f, WorldPlay.Robot.Torso.Animator.PlaybackSpeed);
             Assert.Equal(ContinueButton.States.Showing, Spot.ContinueButton.State);
         }
 
@@ -99,7 +88,7 @@ namespace Robots.Tests
             WorldPlay.Start("PowerUpSpot");
             Mesh arc = Object.FindObjectOfType<GeneratorArcRenderer>().MeshFilter.sharedMesh;
             Vector3[] before = arc.vertices;
-            RoboLimb arm = Robot.FindLimbByType(LimbType.ArmLeft);
+            RoboLimb arm = WorldPlay.Robot.FindLimbByType(LimbType.ArmLeft);
             float armY = arm.EndPoint.y;
 
             Turn(0f, 20f, 60);
@@ -109,7 +98,7 @@ namespace Robots.Tests
             Assert.True(Generator.ArcPowerLevel > 0.5f);
             Assert.NotEqual(before, arc.vertices);
             Assert.True(arm.EndPoint.y > armY + 0.5f);
-            Assert.True(Robot.Torso.Animator.PlaybackSpeed > 1f);
+            Assert.True(WorldPlay.Robot.Torso.Animator.PlaybackSpeed > 1f);
             Assert.Contains("♪ Bolt", Host.Printed);
         }
 
@@ -146,7 +135,7 @@ namespace Robots.Tests
             Assert.False(Latch.IsActive);
             Host.Run(1f);
             Assert.True(Generator.ArcPowerLevel < 0.1f);
-            Assert.Equal(FaceExpressionType.Idle, Robot.GetFaceExpressionType());
+            Assert.Equal(FaceExpressionType.Idle, WorldPlay.Robot.GetFaceExpressionType());
         }
 
         [Fact]
@@ -159,11 +148,11 @@ namespace Robots.Tests
             WorldPlay.Tap(Spot.ContinueButton);
             Host.Run(0.5f);
 
-            Assert.Equal(SpotType.CupcakeSpot, World.SpotType);
-            Assert.True(Robot.IsLimbsPoseable);
-            Assert.Equal(1f, Robot.Torso.Animator.PlaybackSpeed);
+            Assert.Equal(SpotType.CupcakeSpot, WorldPlay.World.SpotType);
+            Assert.True(WorldPlay.Robot.IsLimbsPoseable);
+            Assert.Equal(1f, WorldPlay.Robot.Torso.Animator.PlaybackSpeed);
             Assert.False(powerUp.activeSelf);
-            Assert.IsType<IdleBehaviour>(Robot.BehaviourController.ActiveBehaviour);
+            Assert.IsType<IdleBehaviour>(WorldPlay.Robot.BehaviourController.ActiveBehaviour);
             Assert.False(audio.SpinLoop.IsPlaying || audio.ArcLoop.IsPlaying);
         }
 

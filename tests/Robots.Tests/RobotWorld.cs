@@ -4,7 +4,10 @@ using UnityEngine;
 
 namespace Robots.Tests
 {
-    /// <summary>A robot test's world: the main camera the World scene has, the player's robot and parts, the pointer.</summary>
+    /// <summary>
+    /// A robot test's world: a main camera of its own, sized as the World scene's but at (0, 0.5, -10) so that it frames
+    /// a robot at the origin; the player's robot and parts; the pointer.
+    /// </summary>
     public static class RobotWorld
     {
         public static Camera CreateCamera()

@@ -11,11 +11,6 @@ namespace Robots.Tests
 {
     public class TakePhotoTests : GameTest
     {
-        static WorldController World
-        {
-            get { return Object.FindObjectOfType<WorldController>(); }
-        }
-
         static TakePhotoSpotController Start()
         {
             WorldPlay.Start("TakePhotoSpot");
@@ -54,7 +49,7 @@ namespace Robots.Tests
             Host.Run(3f);
 
             Assert.Equal(rise.Destination.position, rise.MovementObject.position);
-            Assert.Equal(SpotType.TakePhotoSpot, World.SpotType);
+            Assert.Equal(SpotType.TakePhotoSpot, WorldPlay.World.SpotType);
             Assert.True(spot.CameraRig.PhotoButton.enabled);
             Assert.Contains("♪ Focus", Host.Printed);
             Assert.Equal(4f, Camera.main.orthographicSize, 1);
@@ -90,7 +85,7 @@ namespace Robots.Tests
             Assert.Equal(1024, photo.PhotoRenderer.material.mainTexture.width);
             Assert.Equal(1.12f, Camera.main.orthographicSize, 3);
             Assert.Equal((Vector2)spot.PhotoPosition.position, (Vector2)Camera.main.transform.position);
-            Assert.Equal("Idle", World.DrHarvey.HostMultiplexer.Animator.name);
+            Assert.Equal("Idle", WorldPlay.World.DrHarvey.HostMultiplexer.Animator.name);
             Assert.Empty(Host.Exceptions);
         }
 
@@ -109,22 +104,22 @@ namespace Robots.Tests
             Host.Run(4.5f);
 
             Assert.Equal(new[] { "♪ Packing", "♪ Unlock Sting" }, PrintedSince(printed, "♪ Packing", "♪ Unlock Sting"));
-            Assert.Null(World.RobotController.Robot);
+            Assert.Null(WorldPlay.Robot);
             Assert.True(spot.PackingParticles.isPlaying);
             Assert.Equal(23, spot.ShipBoxSequence.SequenceItems[0].GetComponent<MelvoRo.MeshAnimatorMultiplexer>().GetAnimator("Ship").CurrentIndex);
             Assert.Equal(spot.PhotoPosition.parent.TransformPoint(new Vector3(9f, 0.2f, spot.PhotoPosition.localPosition.z)), spot.PhotoPosition.position);
             PartCatalogElement unlocked = PartCatalog.Instance.FreshlyUnlockedElement;
             Assert.True(unlocked.IsUnlocked);
-            Assert.Equal("Point", World.DrHarvey.HostMultiplexer.Animator.name);
+            Assert.Equal("Point", WorldPlay.World.DrHarvey.HostMultiplexer.Animator.name);
             Host.Run(1f);
             PartUnlock panel = spot.GetComponentInChildren<PartUnlock>();
             Assert.Equal(1f, panel.transform.Find("Icon(Clone)").localScale.x, 2);
             Assert.True(panel.Plus.activeSelf);
 
             Host.Run(7f);
-            Assert.Equal(SpotType.ChooseTorsoSpot, World.SpotType);
+            Assert.Equal(SpotType.ChooseTorsoSpot, WorldPlay.World.SpotType);
             Assert.Contains("♪ Finish Sting", Host.Printed);
-            Assert.True(World.GetSpotController(SpotType.TakePhotoSpot) == null);
+            Assert.True(WorldPlay.World.GetSpotController(SpotType.TakePhotoSpot) == null);
             Assert.Empty(Host.Exceptions);
         }
 
@@ -138,13 +133,11 @@ namespace Robots.Tests
             RobotWorld.Tap(new Vector2(0f, -0.5f));
             Host.Run(8f);
 
-            Assert.Equal(SpotType.ChoosePartsSpot, World.SpotType);
-            foreach (PartDispenser dispenser in Object.FindObjectsOfType<PartDispenser>())
-            {
-                bool isNew = dispenser.name == unlocked.transform.parent.name;
-                Assert.Equal(isNew, dispenser.SparkleEmitter.enabled);
-                if (isNew) Assert.Equal(unlocked.Key, dispenser.Limb.Prong.AttachedPart.name);
-            }
+            Assert.Equal(SpotType.ChoosePartsSpot, WorldPlay.World.SpotType);
+            PartDispenser[] dispensers = Object.FindObjectsOfType<PartDispenser>();
+            PartDispenser fresh = Assert.Single(dispensers, d => d.name == unlocked.transform.parent.name);
+            Assert.Equal(unlocked.Key, fresh.Limb.Prong.AttachedPart.name);
+            Assert.All(dispensers, d => Assert.Equal(d == fresh, d.SparkleEmitter.enabled));
         }
 
         [Fact]
@@ -154,7 +147,7 @@ namespace Robots.Tests
 
             TakePhotoAndLeave();
 
-            Assert.Equal(SpotType.ChooseTorsoSpot, World.SpotType);
+            Assert.Equal(SpotType.ChooseTorsoSpot, WorldPlay.World.SpotType);
             Assert.DoesNotContain("♪ Unlock Sting", Host.Printed);
             Assert.Null(PartCatalog.Instance.FreshlyUnlockedElement);
             Assert.Equal("ThreeEyedHead, GrabberClaw", PlayerPrefs.GetString("UnlockedParts"));

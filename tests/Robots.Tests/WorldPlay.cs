@@ -8,6 +8,16 @@ namespace Robots.Tests
     /// <summary>The world tests' moves: the world started, a torso picked, a part dragged and dropped.</summary>
     public static class WorldPlay
     {
+        public static WorldController World
+        {
+            get { return Object.FindObjectOfType<WorldController>(); }
+        }
+
+        public static RoboPuppet Robot
+        {
+            get { return World.RobotController.Robot; }
+        }
+
         /// <summary>Loads the scene and runs until the world has shown its first spot.</summary>
         public static WorldController Start(string scene)
         {

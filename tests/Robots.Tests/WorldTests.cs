@@ -13,12 +13,6 @@ namespace Robots.Tests
 {
     public class WorldTests : GameTest
     {
-
-        static WorldController World
-        {
-            get { return UnityEngine.Object.FindObjectOfType<WorldController>(); }
-        }
-
         static string[] SceneNames
         {
             get { return Host.LoadedScenes.Select(s => s.name).ToArray(); }
@@ -29,12 +23,12 @@ namespace Robots.Tests
         {
             Assert.Equal(0, Player.Program.Run("World", new StringReader("wait 5\n")));
 
-            Assert.Equal(SpotType.ChooseTorsoSpot, World.SpotType);
-            ChooseTorsoSpotController spot = (ChooseTorsoSpotController)World.GetSpotController(SpotType.ChooseTorsoSpot);
+            Assert.Equal(SpotType.ChooseTorsoSpot, WorldPlay.World.SpotType);
+            ChooseTorsoSpotController spot = (ChooseTorsoSpotController)WorldPlay.World.GetSpotController(SpotType.ChooseTorsoSpot);
             Assert.Equal(ChooseTorsoSpotController.TorsoSpotStates.Ready, spot.State);
             Assert.Equal(35, spot.Hugbot.GetAnimator("In").CurrentIndex);
-            Assert.Equal(29, World.DrHarvey.HostMultiplexer.GetAnimator("Point").CurrentIndex);
-            Assert.Equal("Out3", World.DrHarvey.HostMultiplexer.Animator.name);
+            Assert.Equal(29, WorldPlay.World.DrHarvey.HostMultiplexer.GetAnimator("Point").CurrentIndex);
+            Assert.Equal("Out3", WorldPlay.World.DrHarvey.HostMultiplexer.Animator.name);
             Assert.Contains("♪ Torso Music", Host.Printed);
             Assert.Equal(ContinueButton.States.Showing, spot.ContinueButton.State);
         }
@@ -44,22 +38,22 @@ namespace Robots.Tests
         {
             Assert.Equal(0, Player.Program.Run("ChoosePartsSpot", new StringReader("wait 3\n")));
 
-            Assert.Equal(SpotType.ChoosePartsSpot, World.SpotType);
-            RoboPuppet robot = World.RobotController.Robot;
-            Assert.Same(World.RobotController.transform, robot.transform.parent);
+            Assert.Equal(SpotType.ChoosePartsSpot, WorldPlay.World.SpotType);
+            RoboPuppet robot = WorldPlay.Robot;
+            Assert.Same(WorldPlay.World.RobotController.transform, robot.transform.parent);
             Assert.Equal("TwoEyedHead", robot.FindLimbByType(LimbType.Neck).Prong.AttachedPart.name);
             Assert.Equal("Claw", robot.FindLimbByType(LimbType.ArmRight).Prong.AttachedPart.name);
-            Assert.Equal(World.GetSpotMarker(SpotType.ChoosePartsSpot).CameraPosition, Camera.main.transform.position);
-            Assert.Equal(World.GetSpotMarker(SpotType.ChoosePartsSpot).RobotPosition, robot.transform.position);
+            Assert.Equal(WorldPlay.World.GetSpotMarker(SpotType.ChoosePartsSpot).CameraPosition, Camera.main.transform.position);
+            Assert.Equal(WorldPlay.World.GetSpotMarker(SpotType.ChoosePartsSpot).RobotPosition, robot.transform.position);
         }
 
         [Fact]
         public void TheHomeButtonLeadsToTheTitleTearingDownTheSpotsAndClearingTheStarter()
         {
             WorldPlay.Start("World");
-            SpotController spot = World.GetSpotController(SpotType.ChooseTorsoSpot);
+            SpotController spot = WorldPlay.World.GetSpotController(SpotType.ChooseTorsoSpot);
 
-            WorldPlay.Tap(World.HomeButton);
+            WorldPlay.Tap(WorldPlay.World.HomeButton);
             Host.Step();
 
             Assert.Equal(new[] { "Title" }, SceneNames.Where(n => n != "DontDestroyOnLoad"));
@@ -84,12 +78,12 @@ namespace Robots.Tests
             Host.LoadScene("World");
             Host.Step(2);
 
-            World.GoToSpot(SpotType.ChoosePartsSpot, true);
+            WorldPlay.World.GoToSpot(SpotType.ChoosePartsSpot, true);
             Host.Run(5f);
 
             Assert.Contains("Warning: Cannot go to spot [ChoosePartsSpot] because a SpotTransition is already running", Host.Printed);
-            Assert.Equal(SpotType.ChooseTorsoSpot, World.SpotType);
-            Assert.Null(World.GetSpotController(SpotType.ChoosePartsSpot));
+            Assert.Equal(SpotType.ChooseTorsoSpot, WorldPlay.World.SpotType);
+            Assert.Null(WorldPlay.World.GetSpotController(SpotType.ChoosePartsSpot));
         }
 
         [Fact]
@@ -98,17 +92,17 @@ namespace Robots.Tests
             Host.LoadScene("World");
             Host.Step();
 
-            Assert.IsType<Coroutine>(World.LoadSpotAsync(SpotType.ChooseTorsoSpot));
+            Assert.IsType<Coroutine>(WorldPlay.World.LoadSpotAsync(SpotType.ChooseTorsoSpot));
             Host.Run(5f);
             Assert.Single(SceneNames, n => n == "ChooseTorsoSpot");
-            SpotController spot = World.GetSpotController(SpotType.ChooseTorsoSpot);
-            Assert.Null(World.LoadSpotAsync(SpotType.ChooseTorsoSpot));
+            SpotController spot = WorldPlay.World.GetSpotController(SpotType.ChooseTorsoSpot);
+            Assert.Null(WorldPlay.World.LoadSpotAsync(SpotType.ChooseTorsoSpot));
 
             SceneManager.LoadSceneAsync("ChooseTorsoSpot", LoadSceneMode.Additive);
             Host.Step();
 
             Assert.Contains(Host.Exceptions, e => e is InvalidOperationException && e.Message == "Spot controller already exists: ChooseTorsoSpot");
-            Assert.Same(spot, World.GetSpotController(SpotType.ChooseTorsoSpot));
+            Assert.Same(spot, WorldPlay.World.GetSpotController(SpotType.ChooseTorsoSpot));
         }
     }
 }
