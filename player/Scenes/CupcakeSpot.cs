@@ -1,4 +1,3 @@
-using CalterelTouch;
 using MelvoRo;
 using Robots.Core;
 using Robots.Cupcake;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalterelTouch;
 using MelvoRo;
 using Robots;
 using Robots.Core;
@@ -197,10 +196,8 @@ namespace Player
             Build.Quad(go);
             Build.Set(go.AddComponent<SpotAlign>(), "m_Horizontal", SpotAlignHorizontal.Left);
             Build.Set(go.GetComponent<SpotAlign>(), "m_Vertical", SpotAlignVertical.Top);
-            TouchArea area = go.AddComponent<TouchArea>();
-            area.Bounds = new Bounds(Vector3.zero, new Vector3(0.8f, 0.8f, 0f));
             // Above every spot's touches: the torso carousel takes any touch it is offered.
-            area.Priority = 100;
+            Build.Area(go, new Vector2(0.8f, 0.8f), 100);
             go.AddComponent<HomeButton>();
         }
     }
