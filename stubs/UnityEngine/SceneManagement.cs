@@ -149,6 +149,15 @@ namespace UnityEngine.SceneManagement
             return operation;
         }
 
+        /// <summary>The scene and everything in it go on the next frame, and the operation is done then.</summary>
+        public static AsyncOperation UnloadSceneAsync(Scene scene)
+        {
+            AsyncOperation operation = new AsyncOperation();
+            operation.m_Work = () => Unload(scene.m_Data);
+            Engine.QueueOperation(operation);
+            return operation;
+        }
+
         internal static void Unload(SceneData scene)
         {
             if (scene == null || !s_Loaded.Contains(scene)) return;

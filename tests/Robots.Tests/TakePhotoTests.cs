@@ -120,6 +120,7 @@ namespace Robots.Tests
             Assert.Equal(SpotType.ChooseTorsoSpot, WorldPlay.World.SpotType);
             Assert.Contains("♪ Finish Sting", Host.Printed);
             Assert.True(WorldPlay.World.GetSpotController(SpotType.TakePhotoSpot) == null);
+            Assert.DoesNotContain(Host.LoadedScenes, scene => scene.name == "TakePhotoSpot");
             Assert.Empty(Host.Exceptions);
         }
 

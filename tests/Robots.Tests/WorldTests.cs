@@ -48,6 +48,24 @@ namespace Robots.Tests
         }
 
         [Fact]
+        public void AStartersRobotBuiltInactiveIsWokenWithItsPartsOn()
+        {
+            Transform spot = Host.Prefab(() =>
+            {
+                Transform built = new GameObject("Spot").transform;
+                Player.Robot.BuildStarter(built, new[] { LimbType.Neck }, "TwoEyedHead");
+                built.GetComponentInChildren<RoboPuppet>().gameObject.SetActive(false);
+                return built;
+            });
+
+            RoboPuppet robot = UnityEngine.Object.Instantiate(spot).GetComponentInChildren<RoboPuppet>(true);
+
+            Assert.Empty(Host.Exceptions);
+            Assert.True(robot.gameObject.activeSelf);
+            Assert.Equal("TwoEyedHead", robot.FindLimbByType(LimbType.Neck).Prong.AttachedPart.name);
+        }
+
+        [Fact]
         public void TheHomeButtonLeadsToTheTitleTearingDownTheSpotsAndClearingTheStarter()
         {
             WorldPlay.Start("World");
@@ -60,6 +78,21 @@ namespace Robots.Tests
             Assert.True(spot == null);
             PropertyInfo state = typeof(SpotStarter).GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic);
             Assert.Equal(SpotStarterState.Unknown, state.GetValue(SpotStarter.Instance));
+        }
+
+        [Fact]
+        public void MusicSwitchedAwayFromBeforeItsDelayNeverStarts()
+        {
+            WorldPlay.Start("World");
+            WorldAudioController audio = UnityEngine.Object.FindObjectOfType<WorldAudioController>();
+
+            audio.PlaySpotAudio(SpotType.CupcakeSpot);
+            Host.Step();
+            audio.PlaySpotAudio(SpotType.MusicSpot);
+            Host.Run(2f);
+
+            Assert.Contains("♪ Music Music", Host.Printed);
+            Assert.DoesNotContain("♪ Cupcake Music", Host.Printed);
         }
 
         [Fact]

@@ -28,7 +28,9 @@ namespace Robots.Core
             {
                 if( !m_Robot )
                 {
-                    m_Robot = GetComponentInChildren<RoboPuppet>();
+                    m_Robot = GetComponentInChildren<RoboPuppet>( true );
+                    // An inactive robot lists no limbs, so it is activated before its parts go on.
+                    m_Robot.gameObject.SetActive( true );
                     // Parts become detachable only when none could be attached to a prong.
                     m_Robot.SetPartsDetachable( !FindAndAttachParts( m_Robot ) );
                 }

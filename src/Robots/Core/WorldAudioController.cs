@@ -166,7 +166,8 @@ namespace Robots.Core
 				yield break;
 			
 			yield return new WaitForSeconds( spotAudio.DelayIn );
-			if ( AudioManager.Instance )
+			// An entry that was switched away from during its DelayIn never starts.
+			if ( AudioManager.Instance && spotAudio == CurrentSpotAudio )
 				spotAudio.Play( Transform );
 		}
 		

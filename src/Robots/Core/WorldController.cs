@@ -413,6 +413,7 @@ namespace Robots.Core {
                 this.SetSpotController(spotType, null);
                 if (spotController) {
                     GameObject.Destroy(spotController.gameObject);
+                    SceneManager.UnloadSceneAsync(spotController.gameObject.scene);
                 }
             }
         }
