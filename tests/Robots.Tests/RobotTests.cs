@@ -127,5 +127,19 @@ namespace Robots.Tests
             RobotWorld.Tap(TorsoMiddle);
             Assert.Equal(emitter.BurstSize, emitter.GetComponentsInChildren<Bolt>().Length);
         }
+
+        [Fact]
+        public void AnEmittingPartsStarsGoUnderTheTopOfItsTreeWhenTheMotorTurns()
+        {
+            RobotWorld.Attach(m_Robot, LimbType.ArmRight, () => Player.Robot.BuildEmittingPart("StarHorn", null, Vector3.zero));
+            Host.Step();
+
+            RobotWorld.Tap(TorsoMiddle);
+            Host.Run(0.3f);
+
+            EmitterItem_Star[] stars = Object.FindObjectsOfType<EmitterItem_Star>();
+            Assert.NotEmpty(stars);
+            Assert.All(stars, star => Assert.Same(m_Robot.transform, star.transform.parent));
+        }
     }
 }

@@ -164,6 +164,7 @@ namespace Robots.Robot
 					{
 						Transform.parent = Transform.parent.parent;
 					}
+					m_RootTransform = Transform.parent;
 				}
 				return m_RootTransform;
 			}

@@ -83,9 +83,9 @@ namespace Robots.Robot
             Vector2 position = Vector2.zero;
 
             if (HasPositionCurve) {
-                // LocalOrigin is the unscaled mouth position from Start, while the curve position
-                // is scaled by InputGain, so the two are in different units.
-                position = CalculateLocalPosition() - LocalOrigin;
+                // LocalOrigin is the unscaled mouth position from Start, so it is scaled by
+                // InputGain like the curve position.
+                position = CalculateLocalPosition() - InputGain * LocalOrigin;
             }
 
             return Transform.TransformVector(position);

@@ -53,6 +53,8 @@ namespace Robots.TakePhoto {
 			// Zeroed before activation so the starburst never flashes at full size before it
 			// grows.
 			Starburst.localScale = Vector3.zero;
+			// HideAsync leaves the root shrunk to nothing, so a later Show restores it.
+			Transform.localScale = Vector3.one;
 			gameObject.SetActive(true);
 			
 			Part = part;
