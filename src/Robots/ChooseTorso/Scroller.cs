@@ -153,9 +153,8 @@ namespace Robots.ChooseTorso
 			// Randomize tiles.
 			for (int i = Tiles.Count - 1; i > 0; i--)
 			{
-				// Range(0, i) excludes i, so a tile never swaps with itself. Only cyclic orders
-				// result, never a plain Fisher-Yates shuffle.
-				int j = UnityEngine.Random.Range(0, i);
+				// Range(0, i + 1) includes i, so a tile may keep its slot (Fisher-Yates).
+				int j = UnityEngine.Random.Range(0, i + 1);
 				Transform temp = Tiles[i];
 				Tiles[i] = Tiles[j];
 				Tiles[j] = temp;

@@ -76,7 +76,7 @@ namespace Robots.Robot
             }
             else
             {
-                return true;
+                return false;
             }
         }
 

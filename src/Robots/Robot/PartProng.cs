@@ -87,8 +87,8 @@ namespace Robots.Robot
 				AttachedPart = part;
 				// The dragger stays off while a part is held, so touches go through the part.
 				Limb.Dragger.enabled = false;
-				// The limb end is pushed toward the prong, away from the part, before the part is
-				// snapped onto the prong.
+				// The limb end is pulled toward the part before the part is snapped onto the
+				// prong.
 				ApplyAttachForce();
 				Apply();
 			}
@@ -130,7 +130,7 @@ namespace Robots.Robot
 
 		void ApplyAttachForce()
 		{
-			var delta = Position - AttachedPart.Position;
+			var delta = AttachedPart.Position - Position;
 			// Normalising makes the push the same size however far away the part is; if the part
 			// already sits on the prong the push is zero.
 			Limb.Mover.EndVelocity += AttachForceStrength * delta.normalized;

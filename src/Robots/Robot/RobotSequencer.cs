@@ -288,9 +288,9 @@ namespace Robots.Robot
                 Vector2 triggerPosition = trigger.LimbTargetPosition;
                 Vector2 aDifference = triggerPosition - a.EndPoint;
                 Vector2 bDifference = triggerPosition - b.EndPoint;
-                // Sign of the squared-distance difference gives -1, 0 or 1; squared lengths keep
-                // the order without a square root.
-                return (int)Mathf.Sign(aDifference.sqrMagnitude - bDifference.sqrMagnitude);
+                // Comparing squared lengths gives -1, 0 or 1 and keeps the order without a square
+                // root.
+                return aDifference.sqrMagnitude.CompareTo(bDifference.sqrMagnitude);
             });
 
             // Sorting a copy leaves the robot's own limb order untouched.
