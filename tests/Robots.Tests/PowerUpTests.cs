@@ -194,6 +194,22 @@ namespace Robots.Tests
         }
 
         [Fact]
+        public void AtAResponseOfOneTheArcFollowsTheFallingFlywheelAtOnce()
+        {
+            WorldPlay.Start("PowerUpSpot");
+            Object.FindObjectOfType<GeneratorArcController>().PowerLevelResponse = 1f;
+            Turn(0f, 20f, 10);
+            RobotWorld.Release();
+            Assert.False(Generator.IsLatched);
+
+            for (int i = 0; i < 30; i++)
+            {
+                Host.Step();
+                Assert.Equal(Generator.FlywheelPowerLevel, Generator.ArcPowerLevel, 5);
+            }
+        }
+
+        [Fact]
         public void TheRobotIsJoltedOnlyWhileTheCrankTurnsThoughTheLatchedArcStaysCharged()
         {
             WorldPlay.Start("PowerUpSpot");

@@ -46,10 +46,10 @@ namespace Robots.PowerUp {
                 void UpdatePowerLevel(float target)
                 {
                         float easeBoost = 2.0f;
-                        // Falling is twice as fast as rising; with response 0.1, level 1 and
-                        // target 0, one step lands at 0.8.
+                        // Falling is twice as fast as rising, up to an instant switch; with
+                        // response 0.1, level 1 and target 0, one step lands at 0.8.
                         float response = target < PowerLevel ?
-                                PowerLevelResponse * easeBoost : PowerLevelResponse;
+                                Mathf.Min(PowerLevelResponse * easeBoost, 1f) : PowerLevelResponse;
                         PowerLevel += response * (target - PowerLevel);
                 }
 
