@@ -157,6 +157,23 @@ namespace Robots.Tests
         }
 
         [Fact]
+        public void LeavingTheSpotSlidesTheGeneratorBackDownToItsHiddenPlace()
+        {
+            WorldPlay.Start("PowerUpSpot");
+            Transform generator = Generator.transform;
+            float hidden = GameObject.Find("GeneratorHidden").transform.position.y;
+
+            WorldPlay.Tap(Spot.ContinueButton);
+            float lowest = generator.position.y;
+            for (int i = 0; i < 120 && generator; i++)
+            {
+                lowest = Mathf.Min(lowest, generator.position.y);
+                Host.Step();
+            }
+            Assert.Equal(hidden, lowest, 3);
+        }
+
+        [Fact]
         public void TheCrankTakesTheShortWayAcrossTheTouchSeamAndKeepsTurningAsItsTargetWrapsRound()
         {
             WorldPlay.Start("PowerUpSpot");

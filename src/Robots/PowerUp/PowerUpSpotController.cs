@@ -109,6 +109,9 @@ namespace Robots.PowerUp
 			Generator.QuietArc();
 
 			NotifySpotControllerWillDisappear(animated);
+			
+			yield return StartCoroutine(Animator.DisappearAsync(animated));
+			
 			NotifySpotControllerDidDisappear(animated);
 			
 			yield break;
