@@ -110,6 +110,20 @@ namespace Robots.Tests
         }
 
         [Fact]
+        public void AButtonGrabbedAgainAsItSpringsBackStaysUnderTheFinger()
+        {
+            Start();
+            Button_ExecuteIntrument button = Button("UpperLeftButton");
+            RobotWorld.Drag(button.Position, button.Position + new Vector2(0f, 0.15f), 10);
+            RobotWorld.Release();
+            Host.Step(8);
+
+            Vector2 grabbed = button.Position;
+            RobotWorld.Press(grabbed);
+            Assert.True(Vector2.Distance(grabbed, button.Position) < 0.001f);
+        }
+
+        [Fact]
         public void TheContinueButtonMovesTheWorldOnToThePhotoAndReleasesTheTriggers()
         {
             MusicSpotController spot = Start();

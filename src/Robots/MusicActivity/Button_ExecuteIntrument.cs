@@ -178,6 +178,10 @@ namespace Robots.MusicActivity {
       }
 
       //Start Dragging
+      if (ReturnToOriginUpdateRef != null) {
+        StopCoroutine(ReturnToOriginUpdateRef);
+        ReturnToOriginUpdateRef = null;
+      }
       if (DragInstrumentUpdateRef != null) {
         this.StopCoroutine(DragInstrumentUpdateRef);
         DragInstrumentUpdateRef = null;
@@ -360,7 +364,7 @@ namespace Robots.MusicActivity {
     }
 
     /// <summary>
-    /// Damped spring that never ends by itself; it runs until replaced by a new return or a swap.
+    /// Damped spring that never ends by itself; it runs until replaced by a new return, a grab or a swap.
     /// </summary>
     IEnumerator ReturnToOriginUpdate() {
       Vector3 velocity = Vector3.zero;
