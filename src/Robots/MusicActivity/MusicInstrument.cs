@@ -118,10 +118,10 @@ namespace Robots.MusicActivity
 
 		void EmitNote()
 		{
-			// Each read of ShootOutMusicalNoteTransfrom picks again at random, so position, up and
-			// right may come from different shoot points. The direction is up plus a sideways tilt
-			// in [-1, 1] times right plus a small random jitter.
-			MusicNoteEmitterManager.EmitMusicNote(ShootOutMusicalNoteTransfrom.position, ShootOutMusicalNoteTransfrom.up + ShootOutMusicalNoteTransfrom.right * UnityEngine.Random.Range(-1f, 1f) + UnityEngine.Random.onUnitSphere * 0.1f);
+			// One shoot point is picked at random for the position, up and right. The direction is
+			// up plus a sideways tilt in [-1, 1] times right plus a small random jitter.
+			Transform shootOut = ShootOutMusicalNoteTransfrom;
+			MusicNoteEmitterManager.EmitMusicNote(shootOut.position, shootOut.up + shootOut.right * UnityEngine.Random.Range(-1f, 1f) + UnityEngine.Random.onUnitSphere * 0.1f);
 		}
 
 	}
