@@ -139,6 +139,9 @@ namespace Robots.PowerUp
 				SpinLoop.Stop();
 			if (ArcLoop != null)
 				ArcLoop.Stop();
+			// Stopped players go back to the pool, so the loops are played afresh once enabled.
+			m_SpinLoop = null;
+			m_ArcLoop = null;
 		}
 
 		public void TurnOnArc()
