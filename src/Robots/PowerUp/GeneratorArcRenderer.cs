@@ -72,6 +72,13 @@ namespace Robots.PowerUp {
                         get { return m_Mesh ?? (m_Mesh = CreateMesh(Segments)); }
                 }
 
+                void OnDestroy()
+                {
+                        if (m_Mesh != null) {
+                                Destroy(m_Mesh);
+                        }
+                }
+
                 Vector2 CalculateVertPosition(int index, float segmentRatio,
                                 Vector2 arcStart, Vector2 arcEnd, float envAmp)
                 {
@@ -126,7 +133,7 @@ namespace Robots.PowerUp {
                 Mesh CreateMesh(int segments)
                 {
                         Mesh mesh = new Mesh();
-                        // Kept out of the scene and never saved; it is not destroyed here.
+                        // Kept out of the scene and never saved; OnDestroy destroys it.
                         mesh.hideFlags = HideFlags.HideAndDontSave;
                         mesh.SetVertices(CreateVerts(segments));
                         mesh.SetTriangles(CreateTriangles(segments), 0);
