@@ -235,6 +235,14 @@ namespace Robots.Tests
         }
 
         [Fact]
+        public void TheFaceReactsToThePiecesComingInWithinTheSpotsFirstSecond()
+        {
+            Host.LoadScene("CupcakeSpot");
+            Host.Run(0.7f);
+            Assert.Contains(WorldPlay.Robot.GetFaceExpressionType(), new[] { FaceExpressionType.Happy, FaceExpressionType.Giggle, FaceExpressionType.Kawaii });
+        }
+
+        [Fact]
         public void TheContinueButtonMovesTheWorldOnToThePhotoClearingTheQueuesAndReleasingTheTriggers()
         {
             Start();

@@ -297,6 +297,7 @@ namespace Robots.Cupcake {
 
 		void Start () {
 			LastExpressionIndex = -1;
+			LastTime = -EmotionDelay;
 		}
 		
 		/// <summary>
