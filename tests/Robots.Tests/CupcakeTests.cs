@@ -132,6 +132,23 @@ namespace Robots.Tests
         }
 
         [Fact]
+        public void AWeirdCupcakeRollPicksAnyOfTheWeirdVariations()
+        {
+            Start();
+            CupcakeManager manager = Find<CupcakeManager>();
+            ConveyerBeltModule module = Find<ConveyerBelt>().AssemblyModules[0];
+            HashSet<string> variations = new HashSet<string>();
+            for (int i = 0; i < 40; i++)
+            {
+                manager.AddCupcakeToConveyerBeltModule(module);
+                variations.Add(module.GetComponentInChildren<MeshAnimatorMultiplexer>().name);
+                module.DiscardCupcakes();
+            }
+            Assert.Contains("Weird 3", variations);
+            Assert.Contains("Weird 4", variations);
+        }
+
+        [Fact]
         public void ACupcakeDraggedOffTheBeltIsSmashedByTheLimbThatReachesForIt()
         {
             Start();

@@ -106,9 +106,9 @@ namespace Robots.Cupcake
             if (AddedCupcakesAmount >= TryWierdCupcakeCount && UnityEngine.Random.Range(0f, 1f) >= ProbabilityOfWierdCupcake)
             {
                 AddedCupcakesAmount = 0;
-                // The int overload of Random.Range excludes its maximum, so lastCupcakeIndex
-                // itself is never picked here.
-                cupcake.InitializeCupcake(conveyerBeltModule, UnityEngine.Random.Range(normalCupcakeIndex, lastCupcakeIndex));
+                // The int overload of Random.Range excludes its maximum, so one past
+                // lastCupcakeIndex is passed to let the last weird variation be picked too.
+                cupcake.InitializeCupcake(conveyerBeltModule, UnityEngine.Random.Range(normalCupcakeIndex, lastCupcakeIndex + 1));
                 this.RobotFaceReactionManager.React_NewWierdCupcake(cupcake.Transform);
             }
             else
