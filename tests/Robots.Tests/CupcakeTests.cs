@@ -149,6 +149,22 @@ namespace Robots.Tests
         }
 
         [Fact]
+        public void ALeverSetToMoveTheBeltLeftWrapsItsFirstModuleNextToItsLast()
+        {
+            Start();
+            ConveyerBelt belt = Find<ConveyerBelt>();
+            ControlLever lever = Player.Build.Set(Find<ControlLever>(), "m_MoveBeltRight", false);
+
+            WorldPlay.Tap(lever);
+            Host.Run(2.5f);
+            List<ConveyerBeltModule> modules = belt.AssemblyModules;
+            for (int i = 1; i < modules.Count; i++)
+            {
+                Assert.Equal(Player.CupcakeSpot.ModuleWidth, modules[i].Transform.position.x - modules[i - 1].Transform.position.x, 3);
+            }
+        }
+
+        [Fact]
         public void ACupcakeDraggedOffTheBeltIsSmashedByTheLimbThatReachesForIt()
         {
             Start();

@@ -103,7 +103,7 @@ namespace Robots.Cupcake
         Vector3 LineEndPosition {
             get {
                 if (m_LineEndPosition == Vector3.zero) {
-                    m_LineEndPosition = BeltLine.localPosition + new Vector3(BeltLength / 2 * ModuleSize, 0, Transform.position.z);
+                    m_LineEndPosition = LineStartPosition + new Vector3((BeltLength - 1) * ModuleSize, 0, 0);
                 }
                 return m_LineEndPosition;
             }
