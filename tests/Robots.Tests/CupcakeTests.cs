@@ -297,6 +297,22 @@ namespace Robots.Tests
         }
 
         [Fact]
+        public void AScreenSizeAdjusterOnA4To3ScreenLeavesItsObjectWhereItIsDepthIncluded()
+        {
+            Start();
+            Spot.Transform.position += new Vector3(0f, 0f, 1f);
+            Transform button = Spot.ContinueButton.transform;
+            Vector3 at = button.position;
+            foreach (Axis axis in new[] { Axis.X, Axis.Y })
+            {
+                PositionRelativeToScreenSizeAdjuster adjuster = Player.Build.Set(button.gameObject.AddComponent<PositionRelativeToScreenSizeAdjuster>(), "m_Axis", axis);
+                adjuster.AdjustPosition();
+                adjuster.AdjustPosition();
+                Assert.True(Vector3.Distance(at, button.position) < 0.001f);
+            }
+        }
+
+        [Fact]
         public void TheBeltQueuesThreeRollsAtMostAndALimbDraggedFastThroughACupcakeSmashesItInPlace()
         {
             Start();

@@ -63,9 +63,8 @@ namespace Robots.Cupcake {
 			float aspect = Screen.width/(float)Screen.height;
 			float tallAspectInv = Screen.height/(float)Screen.width;
 
-			// Only the chosen axis is scaled; the Y branch writes z as 0, while the X branch keeps
-			// the current z.
-			Transform.position = RootParent.position + (m_Axis == Axis.X ? new Vector3(x*aspect, localPos.y, Transform.position.z) : new Vector3(localPos.x, y*tallAspectInv, 0));
+			// Only the chosen axis is scaled; both keep the offset's z.
+			Transform.position = RootParent.position + (m_Axis == Axis.X ? new Vector3(x*aspect, localPos.y, localPos.z) : new Vector3(localPos.x, y*tallAspectInv, localPos.z));
 		}
 	}
 }
