@@ -576,12 +576,13 @@ namespace Robots.Cupcake
                         if (hit.collider != null && ConveyerBelt.AllConveyorBeltModuleColliders.Contains(hit.collider))
                         {
                             // Hitting the belt while falling smashes the cupcake and returns it to
-                            // the pool.
+                            // the pool. The loop is stopped first, so ExplodeCupcake leaves the
+                            // repool to this branch.
                             if (Velocity.y < 0f)
                             {
+                                StopUpdateDetached();
                                 ExplodeCupcake();
                                 RepoolCupcake();
-                                StopUpdateDetached();
                                 yield return null;
                             }
                         }
