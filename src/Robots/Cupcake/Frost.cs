@@ -445,7 +445,7 @@ namespace Robots.Cupcake
                 {
                     // Stretch near the spout: at distance 0 the scale is (0, 2); at 0.15 with the
                     // default 0.3 it is (0.5, 1.5). Past the distance it eases toward 1.
-                    float scaleY = 1 + stickyDif / m_ExitStickinessDistance;
+                    float scaleY = 2 - stickyDif / m_ExitStickinessDistance;
                     float scaleX = 1 * (stickyDif / m_ExitStickinessDistance);
 
                     Transform.localScale = new Vector3(scaleX, scaleY, 1);
