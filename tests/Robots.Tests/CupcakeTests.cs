@@ -14,8 +14,8 @@ namespace Robots.Tests
     public class CupcakeTests : GameTest
     {
         // Seeds under which the grab's smash roll hits, or misses.
-        const int Smash = 1;
-        const int Miss = 2;
+        const int Smash = 2;
+        const int Miss = 1;
 
         int m_Mark;
 

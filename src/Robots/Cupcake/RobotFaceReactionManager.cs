@@ -543,13 +543,13 @@ namespace Robots.Cupcake {
 
 		/// <summary>
 		/// Returns a random index in [0, arrayCount), or -1 when the array is empty. Random.Range
-		/// on ints excludes its maximum, so the step is between 1 and arrayCount-2. With a count of
-		/// 4 and a previous index of 3, the step is 1 or 2, giving 0 or 1.
+		/// on ints excludes its maximum, so the step is between 1 and arrayCount-1. With a count of
+		/// 4 and a previous index of 3, the step is 1, 2 or 3, giving 0, 1 or 2.
 		/// </summary>
 		int GetRandomIndexUnrepeatValue (int previousIndex, int arrayCount) {
 			if (arrayCount <= 0) { return -1; }
 			if (arrayCount == 1) { return 0; }
-			int newIndex = previousIndex + Random.Range(1, arrayCount - 1);
+			int newIndex = previousIndex + Random.Range(1, arrayCount);
 			if (newIndex >= arrayCount) { newIndex -= arrayCount; }
 			// A previous index of -1 with a step of 1 gives 0; this line keeps the result from
 			// ever being negative.
