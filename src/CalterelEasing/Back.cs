@@ -12,25 +12,25 @@ namespace CalterelEasing
 
 		#region Curves
 
-		private static float In(float t, float s)
+		private static float In(float t, float overshoot)
 		{
-			return t * t * ((s + 1f) * t - s);
+			return t * t * ((overshoot + 1f) * t - overshoot);
 		}
 
-		private static float Out(float t, float s)
+		private static float Out(float t, float overshoot)
 		{
 			t -= 1f;
-			return t * t * ((s + 1f) * t + s) + 1f;
+			return t * t * ((overshoot + 1f) * t + overshoot) + 1f;
 		}
 
-		private static float InOut(float t, float s)
+		private static float InOut(float t, float overshoot)
 		{
-			s *= 1.525f;
+			overshoot *= 1.525f;
 			t *= 2f;
 			if (t < 1f)
-				return 0.5f * (t * t * ((s + 1f) * t - s));
+				return 0.5f * (t * t * ((overshoot + 1f) * t - overshoot));
 			t -= 2f;
-			return 0.5f * (t * t * ((s + 1f) * t + s) + 2f);
+			return 0.5f * (t * t * ((overshoot + 1f) * t + overshoot) + 2f);
 		}
 
 		#endregion

@@ -33,9 +33,9 @@ namespace CalterelEasing
 				return 1f;
 			if (period == 0f)
 				period = 0.3f;
-			float s = Phase(ref amplitude, period);
+			float phase = Phase(ref amplitude, period);
 			t -= 1f;
-			return -(amplitude * Mathf.Pow(2f, 10f * t) * Mathf.Sin((t - s) * 2f * Mathf.PI / period));
+			return -(amplitude * Mathf.Pow(2f, 10f * t) * Mathf.Sin((t - phase) * 2f * Mathf.PI / period));
 		}
 
 		private static float Out(float t, float amplitude, float period)
@@ -46,8 +46,8 @@ namespace CalterelEasing
 				return 1f;
 			if (period == 0f)
 				period = 0.3f;
-			float s = Phase(ref amplitude, period);
-			return amplitude * Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - s) * 2f * Mathf.PI / period) + 1f;
+			float phase = Phase(ref amplitude, period);
+			return amplitude * Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - phase) * 2f * Mathf.PI / period) + 1f;
 		}
 
 		private static float InOut(float t, float amplitude, float period)
@@ -58,11 +58,11 @@ namespace CalterelEasing
 				return 1f;
 			if (period == 0f)
 				period = 0.3f * 1.5f;
-			float s = Phase(ref amplitude, period);
+			float phase = Phase(ref amplitude, period);
 			t = t * 2f - 1f;
 			if (t < 0f)
-				return -0.5f * amplitude * Mathf.Pow(2f, 10f * t) * Mathf.Sin((t - s) * 2f * Mathf.PI / period);
-			return 0.5f * amplitude * Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - s) * 2f * Mathf.PI / period) + 1f;
+				return -0.5f * amplitude * Mathf.Pow(2f, 10f * t) * Mathf.Sin((t - phase) * 2f * Mathf.PI / period);
+			return 0.5f * amplitude * Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - phase) * 2f * Mathf.PI / period) + 1f;
 		}
 
 		#endregion

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace CalterelNavigation
 {
     /// <summary>
-    /// The transition that brought a scene in; the navigator passes the one on its own object, if any.
+    /// The transition that brought a scene in; the navigator passes none.
     /// </summary>
     public class SceneTransition : MonoBehaviour
     {

@@ -39,7 +39,7 @@ namespace CalterelTouch
 
 		#region Fields
 
-		static TouchDispatcher m_Instance;
+		static TouchDispatcher s_Instance;
 
 		readonly List<Entry> m_Entries = new List<Entry>();
 		readonly List<ISingleTouchObserver> m_Holders = new List<ISingleTouchObserver>();
@@ -57,17 +57,17 @@ namespace CalterelTouch
 		{
 			get
 			{
-				if (m_Instance == null)
+				if (s_Instance == null)
 				{
-					m_Instance = FindObjectOfType<TouchDispatcher>();
+					s_Instance = FindObjectOfType<TouchDispatcher>();
 				}
-				if (m_Instance == null)
+				if (s_Instance == null)
 				{
 					GameObject go = new GameObject("TouchDispatcher");
 					DontDestroyOnLoad(go);
-					m_Instance = go.AddComponent<TouchDispatcher>();
+					s_Instance = go.AddComponent<TouchDispatcher>();
 				}
-				return m_Instance;
+				return s_Instance;
 			}
 		}
 

@@ -57,11 +57,11 @@ namespace TalveLio
 
             // Orthographic size is half the view height, so this gives half-extents: 1920x1080 at
             // size 5 is about 8.89 by 5.
-            float ar = (float)Screen.width / Screen.height;
+            float aspectRatio = (float)Screen.width / Screen.height;
 
             float orthographicSize = Camera.orthographicSize;
 
-            Vector2 cameraSize = new Vector2(orthographicSize * ar, orthographicSize);
+            Vector2 cameraSize = new Vector2(orthographicSize * aspectRatio, orthographicSize);
 
 
             float hpos = 0;
