@@ -16,8 +16,7 @@ namespace DradeFen
         {
             Camera camera = Camera ?? GetComponentInChildren<Camera>() ?? Camera.main;
             if (camera != null) camera.Render();
-            Texture2D texture = new Texture2D(width, height) { name = "Photo" };
-            callback(texture);
+            callback(new Texture2D(width, height) { name = "Photo" });
         }
     }
 

@@ -37,11 +37,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal readonly Type m_Type0;
+        internal readonly Type m_RequiredComponent;
 
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
+            m_RequiredComponent = requiredComponent;
         }
     }
 

@@ -193,15 +193,15 @@ namespace UnityEngine
             if (mb != null && !active) StopCoroutines(mb, co => true);
         }
 
-        private static MethodInfo FindMethod(Type type, string name, int parameters)
+        private static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            string key = type.FullName + ":" + name + ":" + parameters;
+            string key = type.FullName + ":" + name + ":" + parameterCount;
             MethodInfo method;
             if (s_Methods.TryGetValue(key, out method)) return method;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
             {
                 method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameters && !m.IsGenericMethodDefinition);
+                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameterCount && !m.IsGenericMethodDefinition);
                 if (method != null) break;
             }
             s_Methods[key] = method;

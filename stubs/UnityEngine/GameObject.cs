@@ -98,7 +98,7 @@ namespace UnityEngine
         {
             foreach (object attribute in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                Type required = ((RequireComponent)attribute).m_Type0;
+                Type required = ((RequireComponent)attribute).m_RequiredComponent;
                 if (required != null && GetComponent(required) == null) AddComponent(required);
             }
             Component component = (Component)Activator.CreateInstance(componentType, true);

@@ -106,7 +106,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Time.Reset();
             Input.Reset();
-            Random.InitState(12345);
+            Random.InitState(Random.DefaultSeed);
             Application.isQuitting = false;
             Printed.Clear();
             Exceptions.Clear();

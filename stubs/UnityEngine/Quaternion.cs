@@ -177,11 +177,11 @@ namespace UnityEngine
             if (d <= -1f + kEpsilon)
             {
                 // Opposite directions: half turn around an axis perpendicular to 'from'.
-                Vector3 ax;
-                float ax0 = Math.Abs(from.x), ay0 = Math.Abs(from.y), az0 = Math.Abs(from.z);
-                if (ax0 < ay0) ax = ax0 < az0 ? Vector3.right : Vector3.forward;
-                else ax = ay0 < az0 ? Vector3.up : Vector3.forward;
-                Vector3 axis = Vector3.Cross(ax, from).normalized;
+                Vector3 leastAlignedAxis;
+                float absX = Math.Abs(from.x), absY = Math.Abs(from.y), absZ = Math.Abs(from.z);
+                if (absX < absY) leastAlignedAxis = absX < absZ ? Vector3.right : Vector3.forward;
+                else leastAlignedAxis = absY < absZ ? Vector3.up : Vector3.forward;
+                Vector3 axis = Vector3.Cross(leastAlignedAxis, from).normalized;
                 return new Quaternion(axis.x, axis.y, axis.z, 0f);
             }
             Vector3 c = Vector3.Cross(from, to);

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private const int DefaultSeed = 12345;
+        internal const int DefaultSeed = 12345;
 
         private static System.Random s_Rng = new System.Random(DefaultSeed);
 
@@ -22,8 +22,7 @@ namespace UnityEngine
 
         public static float Range(float minInclusive, float maxInclusive)
         {
-            float t = value;
-            float result = minInclusive + (maxInclusive - minInclusive) * t;
+            float result = minInclusive + (maxInclusive - minInclusive) * value;
             float lo = Math.Min(minInclusive, maxInclusive);
             float hi = Math.Max(minInclusive, maxInclusive);
             if (result < lo) result = lo;
