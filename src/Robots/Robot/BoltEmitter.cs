@@ -49,11 +49,11 @@ namespace Robots.Robot
 
 
 		private void CreateBolt(Vector2 position) {
-			Bolt b = Pool.Depool();
+			Bolt bolt = Pool.Depool();
 			// Depool may return nothing when the pool yields no bolt, so the burst can be smaller
 			// than BurstSize.
-			if(b)
-				b.Position = position;
+			if(bolt)
+				bolt.Position = position;
 		}
         #endregion
     }

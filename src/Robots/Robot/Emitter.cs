@@ -24,13 +24,13 @@ namespace Robots.Robot
 		/// <summary>
 		/// Accumulated rotation needed to emit one item.
 		/// </summary>
-		protected float EmitRate { get { return 1.0f / m_EmitRate; } }
+		protected float RotationPerEmit { get { return 1.0f / m_EmitRate; } }
 
 		/// <summary>
 		/// The rotation that has built up but not yet been used; it holds a remainder less than one
-		/// EmitRate.
+		/// RotationPerEmit.
 		/// </summary>
-		protected float RotationValueStack { get; set; }
+		protected float AccumulatedRotation { get; set; }
 
 		/// <summary>
 		/// Gets the emitter pool.
@@ -69,13 +69,13 @@ namespace Robots.Robot
 			// Accumulate the rotation from PartGear.ApplyMotor.
 			// Each time the accumulated value reaches the emission rate, one item is emitted
 			// and the remainder is kept.
-			RotationValueStack += value;
+			AccumulatedRotation += value;
 
 			// At a rate of 6, each item costs about 0.167. A value of 0.5 gives 3 items, plus
 			// whatever remainder was left from before.
-			while (RotationValueStack >= EmitRate)
+			while (AccumulatedRotation >= RotationPerEmit)
 			{
-				RotationValueStack -= EmitRate;
+				AccumulatedRotation -= RotationPerEmit;
 				Emit();
 			}
 		}

@@ -80,16 +80,16 @@ namespace Robots.Robot
 		/// animation types; an extra slot is dropped.
 		/// </summary>
 		private void NormalizeAnimations() {
-			List<FaceExpressionAnimation> expressions = new List<FaceExpressionAnimation>();
+			List<FaceExpressionAnimation> animations = new List<FaceExpressionAnimation>();
 			if(m_Animations != null)
-				expressions.AddRange(m_Animations);
-			while(expressions.Count < FaceUtil.FaceExpressionAnimationTypes.Length) {
-				expressions.Add(new FaceExpressionAnimation());
+				animations.AddRange(m_Animations);
+			while(animations.Count < FaceUtil.FaceExpressionAnimationTypes.Length) {
+				animations.Add(new FaceExpressionAnimation());
 			}
-			while(expressions.Count > FaceUtil.FaceExpressionAnimationTypes.Length) {
-				expressions.RemoveAt(expressions.Count - 1);
+			while(animations.Count > FaceUtil.FaceExpressionAnimationTypes.Length) {
+				animations.RemoveAt(animations.Count - 1);
 			}
-			m_Animations = expressions.ToArray();
+			m_Animations = animations.ToArray();
 		}
         #endregion
     }

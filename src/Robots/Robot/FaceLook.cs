@@ -38,13 +38,13 @@ namespace Robots.Robot
         {
             get {
                 if (AverageVelocityData.Count > 1) {
-                    float sqrMagnitude = 0;
+                    float totalDistance = 0;
 
                     for (int i = 1; i < AverageVelocityData.Count; i++) {
-                        sqrMagnitude += (AverageVelocityData[i] - AverageVelocityData[i - 1]).magnitude;
+                        totalDistance += (AverageVelocityData[i] - AverageVelocityData[i - 1]).magnitude;
                     }
 
-                    return sqrMagnitude / (AverageVelocityData.Count - 1);
+                    return totalDistance / (AverageVelocityData.Count - 1);
                 }
 
                 return 0;
@@ -221,10 +221,8 @@ namespace Robots.Robot
                 // the distance falls from the eye spacing to a quarter of it. For example, with a
                 // spacing of 2 and a distance of 1.25, (1.25 - 0.5) / 1.5 = 0.5, and 3 *
                 // EaseIn(0.5) = 0.375 for a cubic ease.
-                float value = ((AverageVelocity < 0.2f) ? 1 : 0) * 3 *
+                CrossFactor = ((AverageVelocity < 0.2f) ? 1 : 0) * 3 *
                     CalterelEasing.Cubic.EaseIn(0, 1, 1 - Mathf.Clamp((distance - threshold) / (maxDistance - threshold), 0, 1));
-
-                CrossFactor = value;
             }
         }
 
@@ -237,10 +235,10 @@ namespace Robots.Robot
             if (eye != null && eye.gameObject.activeSelf &&
                 pupil != null && pupil.gameObject.activeSelf &&
                 LookMode == FaceLookMode.On) {
-                Vector2 target = pupil.MarkerPosition;
+                Vector2 pupilPosition = pupil.MarkerPosition;
                 Bounds bounds = eye.LocalBounds;
                 Vector2 localPosition = Transform.InverseTransformPoint(TargetPoint);
-                Vector2 direction = localPosition - target;
+                Vector2 direction = localPosition - pupilPosition;
 
                 // cross eyes
                 if (eyeType == FacePartType.LeftEye) {
@@ -266,9 +264,9 @@ namespace Robots.Robot
                 }
 
                 if (direction.y < 0) {
-                    offset.y = normal.y * (target.y - bounds.min.y);
+                    offset.y = normal.y * (pupilPosition.y - bounds.min.y);
                 } else if (direction.y > 0) {
-                    offset.y = normal.y * (bounds.max.y - target.y);
+                    offset.y = normal.y * (bounds.max.y - pupilPosition.y);
                 }
             }
 

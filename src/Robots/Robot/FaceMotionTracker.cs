@@ -105,8 +105,7 @@ namespace Robots.Robot
         private bool HasPositionCurve
         {
             get {
-                FaceExpressionAnimation animation = this.FaceAnimator.Animation;
-                TalveLio.BezierPath curve = animation.GetPositionCurve(MotionKey);
+                TalveLio.BezierPath curve = this.FaceAnimator.Animation.GetPositionCurve(MotionKey);
                 float progress = FaceAnimator.TimerProgress;
 
                 // A NaN progress means no timer is running, and the motion is then treated as

@@ -37,21 +37,21 @@ namespace Robots.Robot
 
         private void ConstrainControlB()
         {
-            Vector2 tx = Limb.ControlPointB - Limb.Origin;
+            Vector2 originToB = Limb.ControlPointB - Limb.Origin;
             // B can reach at most twice ControlLength from the origin, which is the arm fully
             // straightened.
-            Limb.ControlPointB = Limb.Origin + Vector2.ClampMagnitude(tx, 2 * Limb.ControlLength);
+            Limb.ControlPointB = Limb.Origin + Vector2.ClampMagnitude(originToB, 2 * Limb.ControlLength);
         }
 
         private void ResolveControlA()
         {
-            Vector2 tx = 0.5f * (Limb.ControlPointB - Limb.Origin);
-            Vector2 normal = new Vector2(tx.y, -tx.x).normalized;
+            Vector2 halfSpan = 0.5f * (Limb.ControlPointB - Limb.Origin);
+            Vector2 normal = new Vector2(halfSpan.y, -halfSpan.x).normalized;
 
             // Uses Pythagoras for the elbow offset from the midpoint. For example, with
             // ControlLength 1 and a half-span of 0.6, the offset is 0.8. The value is clamped at 0
             // when the arm is straight.
-            float sqrMagnitude = Mathf.Max(0, Limb.SqrControlLength - tx.sqrMagnitude);
+            float sqrMagnitude = Mathf.Max(0, Limb.SqrControlLength - halfSpan.sqrMagnitude);
             // A straight arm forgets its bend side. The side is chosen again from where the end
             // lies relative to the limb the next time the arm bends, and it then stays fixed so
             // the elbow does not flip.
@@ -64,7 +64,7 @@ namespace Robots.Robot
                 BendDirection = Vector2.Dot(Limb.Origin - Limb.EndPoint, normal);
             }
 
-            ControlTargetA = Limb.Origin + tx + Mathf.Sign(BendDirection) * Mathf.Sqrt(sqrMagnitude) * normal;
+            ControlTargetA = Limb.Origin + halfSpan + Mathf.Sign(BendDirection) * Mathf.Sqrt(sqrMagnitude) * normal;
             // A eases toward its target by ResponseControlA each update instead of snapping to it.
             Limb.ControlPointA += ResponseControlA * (ControlTargetA - Limb.ControlPointA);
         }

@@ -67,9 +67,7 @@ namespace Robots.Robot
             }
 
             PartCatalogCategory category = Categories[categoryName];
-            List<PartCatalogElement> elements = category.GetUnlockedElements();
-
-            return elements;
+            return category.GetUnlockedElements();
         }
 
         public PartCatalogElement UnlockNextElement()

@@ -65,7 +65,7 @@ namespace Robots.Robot
 
 		public void ResetPosition()
 		{
-			Position = (Vector2)Transform.position;
+			Position = Transform.position;
 		}
 
 		public void ResetVelocity()

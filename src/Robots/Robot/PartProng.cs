@@ -115,7 +115,7 @@ namespace Robots.Robot
 		/// <returns></returns>
 		public bool IsWithinSnapDistance(Vector2 point)
 		{
-			return (point - (Vector2)Position).sqrMagnitude <= SqrSnapDistance;
+			return (point - Position).sqrMagnitude <= SqrSnapDistance;
 		}
 
 		/// <summary>

@@ -23,7 +23,7 @@ namespace Robots.Robot
         /// <summary>
         /// This field backs the Triggerer property.
         /// </summary>
-        private LimbTriggerer m_Automator;
+        private LimbTriggerer m_Triggerer;
         private LimbRestorer m_Restorer;
         private LimbMover m_Mover;
         private LimbResolver m_Resolver;
@@ -74,8 +74,8 @@ namespace Robots.Robot
         {
             get
             {
-                m_Automator = m_Automator ?? GetComponent<LimbTriggerer>();
-                return m_Automator;
+                m_Triggerer = m_Triggerer ?? GetComponent<LimbTriggerer>();
+                return m_Triggerer;
             }
         }
 
@@ -262,9 +262,9 @@ namespace Robots.Robot
 
         private float CalculateProngRotation()
         {
-            Vector2 normal = EndPoint - ControlPointB;
+            Vector2 tangent = EndPoint - ControlPointB;
 
-            float radians = Mathf.Atan2(normal.y, normal.x);
+            float radians = Mathf.Atan2(tangent.y, tangent.x);
             return Mathf.Rad2Deg * radians;
         }
 

@@ -184,7 +184,7 @@ namespace Robots.Robot
         public PartProng FindClosestProng(Vector2 worldPoint, bool omitAttached)
         {
             PartProng result = null;
-            float distance = float.PositiveInfinity;
+            float closestSqrDistance = float.PositiveInfinity;
 
             foreach (var limb in Limbs)
             {
@@ -194,8 +194,8 @@ namespace Robots.Robot
                 // wins because of the strict greater-than test.
                 var delta = worldPoint - limb.Prong.Position;
                 float sqrDist = delta.sqrMagnitude;
-                if (sqrDist > distance) continue;
-                distance = sqrDist;
+                if (sqrDist > closestSqrDistance) continue;
+                closestSqrDistance = sqrDist;
                 result = limb.Prong;
             }
 

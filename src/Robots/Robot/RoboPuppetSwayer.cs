@@ -106,11 +106,11 @@ namespace Robots.Robot
             Vector2 swayForce     = -LimbSwayAmount * acceleration;
             Vector2 endVelocity   = limb.Mover.EndVelocity + swayForce;
             Vector2 endPoint      = limb.EndPoint + endVelocity;
-            Vector2 limbTaut      = limb.Origin - endPoint;
-            float   limbTautHaut  = limbTaut.magnitude - limb.Length;
+            Vector2 endDelta      = limb.Origin - endPoint;
+            float   stretch       = endDelta.magnitude - limb.Length;
             // If the predicted end would stretch past the limb length, extra force pulls it back
             // toward the origin in proportion to the overshoot.
-            if (limbTautHaut > 0) swayForce += limb.Restorer.Strength * limbTautHaut * limbTaut.normalized;
+            if (stretch > 0) swayForce += limb.Restorer.Strength * stretch * endDelta.normalized;
             limb.Mover.EndVelocity += swayForce;
         }
 

@@ -90,7 +90,7 @@ namespace Robots.Robot
 			ActivateFirstBehaviour();
 		}
  
- 		private void ActivateBehaviour(RobotBehaviour b) {
+ 		private void ActivateBehaviour(RobotBehaviour behaviour) {
 			// The previous behaviour is deactivated before the new one starts; activating the
 			// current one again restarts its timer.
 			if(ActiveBehaviour)
@@ -98,15 +98,15 @@ namespace Robots.Robot
  
 			// The object is activated before OnActivate so TimeSinceActivated reads from the new
 			// TimeActivated rather than 0.
-			b.gameObject.SetActive(true);
-			b.OnActivate();
+			behaviour.gameObject.SetActive(true);
+			behaviour.OnActivate();
 
-			ActiveBehaviour = b;
+			ActiveBehaviour = behaviour;
 		}
  
-		private void DeactivateBehaviour(RobotBehaviour b) {
-			b.gameObject.SetActive(false);
-			b.OnDeactivate();
+		private void DeactivateBehaviour(RobotBehaviour behaviour) {
+			behaviour.gameObject.SetActive(false);
+			behaviour.OnDeactivate();
 		}
         #endregion
     }

@@ -301,10 +301,10 @@ namespace Robots.Robot
 
         private bool LimbIsTooCloseToTrigger(RoboLimb limb, SequencerTrigger trigger)
         {
-            Vector2 distance = trigger.LimbTargetPosition - limb.Origin;
+            Vector2 delta = trigger.LimbTargetPosition - limb.Origin;
             // A target closer to the limb origin than the limb length is treated as unreachable;
             // compared squared, so length 2 rejects targets under 2 units away.
-            return distance.sqrMagnitude < limb.Length * limb.Length;
+            return delta.sqrMagnitude < limb.Length * limb.Length;
         }
 
         private void UpdateLimbSequencers()

@@ -48,7 +48,7 @@ namespace Robots.Robot
             get
             {
                 // Requires a parent; a root anchor would throw here.
-                return (Vector2)Transform.parent.TransformPoint(LocalRestPosition);
+                return Transform.parent.TransformPoint(LocalRestPosition);
             }
             set
             {
@@ -66,7 +66,7 @@ namespace Robots.Robot
             }
             set
             {
-                Transform.localPosition = (Vector3)value;
+                Transform.localPosition = value;
             }
         }
 

@@ -240,8 +240,8 @@ namespace Robots.Robot
             float normalizedDistance = Mathf.Clamp01(Vector2.Distance(origin, target) / clampDistance);
             // Sine ease-out makes the target approach the limit gently; a touch half the limit
             // away gives about 0.71 of the limit.
-            Vector2 target2 = (target - origin).normalized * Sine.EaseOut(0, clampDistance, normalizedDistance);
-            return origin + target2;
+            Vector2 offset = (target - origin).normalized * Sine.EaseOut(0, clampDistance, normalizedDistance);
+            return origin + offset;
         }
 
         // The world position of the given touch

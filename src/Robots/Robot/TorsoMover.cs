@@ -50,7 +50,7 @@ namespace Robots.Robot
         {
             // The z component of (offset × force) is the 2D torque; a force through the centre
             // gives zero.
-            var torque = Vector3.Cross((Vector3)(point - Torso.Position), force);
+            var torque = Vector3.Cross(point - Torso.Position, force);
             return Vector3.Dot(torque, Vector3.forward);
         }
 
@@ -58,17 +58,17 @@ namespace Robots.Robot
         {
             // A point at the torso centre gives a zero direction here, so no linear force is
             // applied.
-            var parallelForce = (point - Torso.Position).normalized;
-            var parallelAnchor = (Torso.AnchorSocket.Position - Torso.Position).normalized;
+            var pointDirection = (point - Torso.Position).normalized;
+            var anchorDirection = (Torso.AnchorSocket.Position - Torso.Position).normalized;
             // Keeps only the part of the force along the line from the centre to the point, then
             // projects that onto the centre-to-anchor-socket axis; that scalar changes the length.
-            return Vector2.Dot(Vector2.Dot(force, parallelForce) * parallelForce, parallelAnchor);
+            return Vector2.Dot(Vector2.Dot(force, pointDirection) * pointDirection, anchorDirection);
         }
 
         void ApplyAngularVelocity()
         {
-            // AngularVelocity is in radians; 57.29578 converts it to degrees for Rotation.
-            Torso.Rotation += 57.29578f * AngularVelocity;
+            // AngularVelocity is in radians; Mathf.Rad2Deg converts it to degrees for Rotation.
+            Torso.Rotation += Mathf.Rad2Deg * AngularVelocity;
         }
 
         void ApplyLinearVelocity()

@@ -66,7 +66,7 @@ namespace Robots.Robot
 
         TorsoSkinPool SkinPool
         {
-            get { return m_Skin = m_Skin ?? GetComponentInChildren<TorsoSkinPool>(); }
+            get { return m_SkinPool = m_SkinPool ?? GetComponentInChildren<TorsoSkinPool>(); }
         }
 
         void Start()
@@ -94,7 +94,7 @@ namespace Robots.Robot
         #region Members
 
         TorsoSkinMaterialSetPool m_MaterialSetPool;
-        TorsoSkinPool m_Skin;
+        TorsoSkinPool m_SkinPool;
         Transform m_Transform;
 
         #endregion

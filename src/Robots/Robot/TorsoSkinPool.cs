@@ -74,14 +74,14 @@ namespace Robots.Robot
             {
                 // Moves a random 0..Count-1 skins from the front to the back, a rotation that
                 // changes the first skin but keeps the order of the rest.
-                var count = UnityEngine.Random.Range(0, Skins.Count);
-                var reversedList = new List<TorsoSkin>();
-                while (reversedList.Count < count)
+                var shift = UnityEngine.Random.Range(0, Skins.Count);
+                var shifted = new List<TorsoSkin>();
+                while (shifted.Count < shift)
                 {
-                    reversedList.Add(Skins[0]);
+                    shifted.Add(Skins[0]);
                     Skins.RemoveAt(0);
                 }
-                Skins.AddRange(reversedList);
+                Skins.AddRange(shifted);
             }
         }
 
