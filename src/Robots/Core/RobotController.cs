@@ -64,9 +64,9 @@ namespace Robots.Core
         {
             if( Robot )
             {
-                const int SPEED = 45;
+                const int DURATION_IN_FRAMES = 45;
 
-                Robot.RestPointAnimator.RestoreRestPose( SPEED );
+                Robot.RestPointAnimator.RestoreRestPose( DURATION_IN_FRAMES );
                 Robot.LookAt( null );
             }
         }

@@ -81,11 +81,11 @@ namespace Robots.Core
 
         void LoadFaceExpressions( FaceExpressionType[] faceExpressionTypes )
         {
-            var faceEmotions = Robot.PartsContainer.GetComponentsInChildren<Head>( true );
+            var heads = Robot.PartsContainer.GetComponentsInChildren<Head>( true );
 
-            foreach( var faceEmote in faceEmotions )
+            foreach( var head in heads )
             {
-                faceEmote.FaceLoader.Load( faceExpressionTypes );
+                head.FaceLoader.Load( faceExpressionTypes );
             }
         }
     }

@@ -21,15 +21,13 @@ namespace Robots.Core
             float aspect = (float)Screen.width / (float)Screen.height;
             // Half the view height in world units. With a 16:9 screen the half width is about
             // 5.69.
-            float screenheight = 3.2f;
-            Vector2 screenSize = new Vector2( ( screenheight ) * aspect, screenheight );
+            float halfScreenHeight = 3.2f;
+            Vector2 halfScreenSize = new Vector2( ( halfScreenHeight ) * aspect, halfScreenHeight );
             Vector2 margin = new Vector2( 0.5f, 0.5f );
-
-            var bouncerForY = transform;
 
             // Each enum value acts as a sign. Zero centres that axis, and the margin is pulled
             // inward from the edge.
-            bouncerForY.localPosition = new Vector2( screenSize.x * (int)m_Horizontal - margin.x * (int)m_Horizontal, screenSize.y * (int)m_Vertical - margin.y * (int)m_Vertical );
+            transform.localPosition = new Vector2( halfScreenSize.x * (int)m_Horizontal - margin.x * (int)m_Horizontal, halfScreenSize.y * (int)m_Vertical - margin.y * (int)m_Vertical );
         }
     }
 }

@@ -35,11 +35,11 @@ namespace Robots.Core
 		{
 			if( eventName == "App Exit" )
 			{
-				var spotController = (WorldController) GameObject.FindObjectOfType( typeof( WorldController ) );
+				var worldController = (WorldController) GameObject.FindObjectOfType( typeof( WorldController ) );
 				// With no WorldController in the scene the event is sent without a spot entry.
-				if( spotController != null )
+				if( worldController != null )
 				{
-					var spotType = spotController.SpotType;
+					var spotType = worldController.SpotType;
 					var spotName = spotType.ToString();
 					
 					// Add throws if eventInfo already has a "Spot" key.

@@ -35,9 +35,6 @@ namespace Robots.Core
 			AudioPlayer.FadeVolume( 0.0f, Volume, FadeInDuration );
 		}
 		
-		static AudioPlayer.Delegate my;
-		
-		
 		public void Stop()
 		{
 			// Fades from the current volume, not from Volume, so stopping during a fade-in doesn't

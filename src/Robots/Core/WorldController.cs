@@ -304,8 +304,8 @@ namespace Robots.Core {
             get {
                 if (this.m_SpotFaceExpressionGroups == null) {
                     this.m_SpotFaceExpressionGroups = new Dictionary<SpotType, SpotFaceExpressionGroup>();
-                    foreach (SpotFaceExpressionGroup transition in this.GetComponentsInChildren<SpotFaceExpressionGroup>(true)) {
-                        this.m_SpotFaceExpressionGroups.Add(transition.SpotType, transition);
+                    foreach (SpotFaceExpressionGroup group in this.GetComponentsInChildren<SpotFaceExpressionGroup>(true)) {
+                        this.m_SpotFaceExpressionGroups.Add(group.SpotType, group);
                     }
                 }
                 return this.m_SpotFaceExpressionGroups;

@@ -16,8 +16,6 @@ namespace Robots.Utils
         [SerializeField]
         public List<string> AnimationOnCompletePool;
 
-        private MeshAnimatorMultiplexer m_Mux;
-
         /// <summary>
         /// Fires the base sound step without waiting for it, then picks and starts a random
         /// animation at once. An empty AnimationPool throws here, because Random.Range(0, 0)
