@@ -272,7 +272,7 @@ namespace Robots.ChooseParts
       /// </summary>
       private PartProng FindProngForPart(Part part) {
         PartProng closestProng = null;
-        float closestDistance = Mathf.Infinity;
+        float closestSqrDistance = Mathf.Infinity;
         foreach (RoboLimb limb in Robot.Limbs) {
           if (!limb.Prong.IsWithinSnapSpeed(part.Velocity)) {
             continue;
@@ -284,10 +284,10 @@ namespace Robots.ChooseParts
           }
           // On equal distance the later limb wins, since only strictly larger distances are
           // skipped.
-          if (sqrDistance > closestDistance) {
+          if (sqrDistance > closestSqrDistance) {
             continue;
           }
-          closestDistance = sqrDistance;
+          closestSqrDistance = sqrDistance;
           closestProng = limb.Prong;
         }
         return closestProng;

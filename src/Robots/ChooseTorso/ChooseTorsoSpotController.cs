@@ -88,8 +88,7 @@ namespace Robots.ChooseTorso
       
       InitializeScroller();
       
-      MelvoRo.MeshAnimator animator = Hugbot.GetAnimator("In");
-      Hugbot.Play(animator);
+      Hugbot.Play(Hugbot.GetAnimator("In"));
       // Waits for the arm's intro animation to finish before the scene plays in.
       while (Hugbot.Animator.IsPlaying) {
         yield return null;
@@ -161,13 +160,13 @@ namespace Robots.ChooseTorso
         TouchDispatcher.Instance.Remove(Scroller);
       }
 
-      RoboPuppet robotController = robotTile.gameObject.GetComponent<RoboPuppet>();
+      RoboPuppet puppet = robotTile.gameObject.GetComponent<RoboPuppet>();
       // The chosen robot is enlarged by a quarter; each pick compounds, e.g. 1 becomes 1.25.
-      robotController.gameObject.GetComponent<Transform>().localScale *= 1.25f;
-      robotController.Jolter.ApplyJoltAt(robotController.Transform.position);
-      robotController.Jolter.ApplyJoltAt(robotController.Transform.position);
+      puppet.gameObject.GetComponent<Transform>().localScale *= 1.25f;
+      puppet.Jolter.ApplyJoltAt(puppet.Transform.position);
+      puppet.Jolter.ApplyJoltAt(puppet.Transform.position);
       
-      WorldController.RobotController.SetRobot(robotController);
+      WorldController.RobotController.SetRobot(puppet);
       
       //only do this if the user did not manually fire the continue button.
       if (!TorsoChosenByButton) {

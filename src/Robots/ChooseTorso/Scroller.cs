@@ -56,7 +56,7 @@ namespace Robots.ChooseTorso
 			{
 				// Wrapping first means a value one full Width away counts as equal and does not
 				// redraw.
-				value = ClampedScroll(value);
+				value = WrappedScroll(value);
 
 				if( m_Scroll != value )
 				{
@@ -118,7 +118,7 @@ namespace Robots.ChooseTorso
 		float TargetScroll
 		{
 			get { return m_TargetScroll; }
-			set { m_TargetScroll = ClampedScroll(value); }
+			set { m_TargetScroll = WrappedScroll(value); }
 		}
 
 		Transform CurrentTile { get { return Tiles[CurrentIndex]; } }
@@ -211,12 +211,12 @@ namespace Robots.ChooseTorso
 
 		public void ScrollToNextTile()
 		{
-			TargetScroll = ScrollForTile( Tiles[ ClampedTileIndex( CurrentIndex + 1 ) ] );
+			TargetScroll = ScrollForTile( Tiles[ WrappedTileIndex( CurrentIndex + 1 ) ] );
 		}
 
 		public void ScrollToPreviousTile()
 		{
-			TargetScroll = ScrollForTile( Tiles[ ClampedTileIndex( CurrentIndex - 1 ) ] );
+			TargetScroll = ScrollForTile( Tiles[ WrappedTileIndex( CurrentIndex - 1 ) ] );
 		}
 
 		// Resets (deactivates) the Scroller.
@@ -253,9 +253,9 @@ namespace Robots.ChooseTorso
 				return;
 			}
 
-			Vector3 worldOrigin = Camera.ScreenToWorldPoint( touch.Position );
+			Vector3 worldCurrent = Camera.ScreenToWorldPoint( touch.Position );
 			Vector3 worldPrevious = Camera.ScreenToWorldPoint( touch.PreviousPosition );
-			Vector3 worldDelta = worldOrigin - worldPrevious;
+			Vector3 worldDelta = worldCurrent - worldPrevious;
 
 			// Subtracting makes the content follow the finger: a drag to the right lowers the
 			// scroll.
@@ -350,7 +350,7 @@ namespace Robots.ChooseTorso
 			// advance one more tile.
 			if( movingFast && Mathf.Sign( Center - CurrentTile.position.x ) == Mathf.Sign( ScrollSpeed ) )
 			{
-				tileIndex = ClampedTileIndex( tileIndex + (int)Mathf.Sign( ScrollSpeed ) );
+				tileIndex = WrappedTileIndex( tileIndex + (int)Mathf.Sign( ScrollSpeed ) );
 			}
 			else
 			{
@@ -363,7 +363,7 @@ namespace Robots.ChooseTorso
 
 				if( pulledFar && pulledSameWay )
 				{
-					tileIndex = ClampedTileIndex( tileIndex + (int)Mathf.Sign( tileDelta ) );
+					tileIndex = WrappedTileIndex( tileIndex + (int)Mathf.Sign( tileDelta ) );
 				}
 			}
 
@@ -379,7 +379,7 @@ namespace Robots.ChooseTorso
 		void UpdateScroll()
 		{
 			// Wrapping the difference makes the spring take the shorter way round the loop.
-			float delta = ClampedScroll( TargetScroll - Scroll );
+			float delta = WrappedScroll( TargetScroll - Scroll );
 
 			if( ScrollLoop != null )
 			{
@@ -428,10 +428,10 @@ namespace Robots.ChooseTorso
 		{
 			// Walks from just right of the visible range, wrapping round to LeftIndex, which
 			// covers every hidden tile.
-			int begin = ClampedTileIndex( RightIndex + 1 );
+			int begin = WrappedTileIndex( RightIndex + 1 );
 			int end = LeftIndex;
 
-			for( int i = begin; i != end; i = ClampedTileIndex( ++i ) )
+			for( int i = begin; i != end; i = WrappedTileIndex( ++i ) )
 			{
 				DisableTile( Tiles[ i ] );
 			}
@@ -440,9 +440,9 @@ namespace Robots.ChooseTorso
 		void EnableOnScreenTiles()
 		{
 			int begin = LeftIndex;
-			int end = ClampedTileIndex( RightIndex + 1 );
+			int end = WrappedTileIndex( RightIndex + 1 );
 
-			for (int i = begin; i != end; i = ClampedTileIndex(++i))
+			for (int i = begin; i != end; i = WrappedTileIndex(++i))
 			{
 				// Each visible tile is moved by whole Widths to the copy nearest the centre, which
 				// makes the loop seamless.
@@ -486,7 +486,7 @@ namespace Robots.ChooseTorso
 			tile.position += deltaSteps;
 		}
 
-		float ClampedScroll(float value)
+		float WrappedScroll(float value)
 		{
 			// wrap scroll between identical ends
 			value %= Width;
@@ -507,10 +507,10 @@ namespace Robots.ChooseTorso
 
 		int TileIndexAt( Vector3 worldPoint )
 		{
-			return ClampedTileIndex( Mathf.RoundToInt( TileContainer.InverseTransformPoint( worldPoint ).x / TileWidth ) );
+			return WrappedTileIndex( Mathf.RoundToInt( TileContainer.InverseTransformPoint( worldPoint ).x / TileWidth ) );
 		}
 
-		int ClampedTileIndex(int i)
+		int WrappedTileIndex(int i)
 		{
 			// C# % keeps the sign, so negatives are shifted up: -1 with 5 tiles becomes 4. Zero
 			// tiles would divide by zero.

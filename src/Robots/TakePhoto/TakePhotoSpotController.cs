@@ -319,7 +319,7 @@ namespace Robots.TakePhoto
         private IEnumerator UnlockPartSequence(PartCatalogElement part) {
             // A copy of the icon is handed to PartUnlock, leaving the catalog's own icon object
             // untouched.
-            Transform icon = GameObject.Instantiate(part.Icon.Transform) as Transform;
+            Transform icon = GameObject.Instantiate(part.Icon.Transform);
             float iconDelay = 0.5f;
             icon.gameObject.SetActive(true);
             PartUnlock.Show(icon, iconDelay);
@@ -376,7 +376,7 @@ namespace Robots.TakePhoto
             }
             
             // add the photo to our scene
-            GameObject photoObj = Instantiate(PhotographPrefab) as GameObject;
+            GameObject photoObj = Instantiate(PhotographPrefab);
             Photograph photo = photoObj.GetComponent<Photograph>();
             photo.SetPicture(texture);
             // Parented first, then placed at the anchor, so the photo follows later moves of
