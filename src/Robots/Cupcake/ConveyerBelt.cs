@@ -23,7 +23,7 @@ namespace Robots.Cupcake
         /// </summary>
         [Range(6, 30), SerializeField] int m_BeltLength = 7;
 
-        [NonSerialized] GameObject m_Prefab_CoveyerBeltModule;
+        [NonSerialized] GameObject m_Prefab_ConveyerBeltModule;
         [NonSerialized] float m_ModuleSize;
         [NonSerialized] Transform m_Transform;
         [NonSerialized] List<ConveyerBeltModule> m_AssemblyModules;
@@ -51,14 +51,14 @@ namespace Robots.Cupcake
             get { return m_BeltLength; }
         }
 
-        public GameObject Prefab_ConveterBeltModule {
+        public GameObject Prefab_ConveyerBeltModule {
             get {
-                if (m_Prefab_CoveyerBeltModule == null) {
+                if (m_Prefab_ConveyerBeltModule == null) {
                     // The first child module serves as the template that all belt modules are
                     // cloned from.
-                    m_Prefab_CoveyerBeltModule = GetComponentInChildren<ConveyerBeltModule>().gameObject;
+                    m_Prefab_ConveyerBeltModule = GetComponentInChildren<ConveyerBeltModule>().gameObject;
                 }
-                return m_Prefab_CoveyerBeltModule;
+                return m_Prefab_ConveyerBeltModule;
             }
         }
 
@@ -123,7 +123,7 @@ namespace Robots.Cupcake
                 // The value is cached on first use. InitializeAssemblyModules reads m_ModuleSize
                 // directly, so it must be touched through ModuleSize before that loop runs.
                 if (m_ModuleSize == 0) {
-                    m_ModuleSize = Prefab_ConveterBeltModule.GetComponent<ConveyerBeltModule>().ModuleSize;
+                    m_ModuleSize = Prefab_ConveyerBeltModule.GetComponent<ConveyerBeltModule>().ModuleSize;
                 }
 
                 return m_ModuleSize;
@@ -317,7 +317,7 @@ namespace Robots.Cupcake
 
             // BeltLength clones are laid out edge to edge from the left end of the line.
             for (int i = 0; i < BeltLength; i++) {
-                AssemblyModules.Add(((GameObject)Instantiate(Prefab_ConveterBeltModule)).GetComponent<ConveyerBeltModule>());
+                AssemblyModules.Add(Instantiate(Prefab_ConveyerBeltModule).GetComponent<ConveyerBeltModule>());
                 AssemblyModules[i].Transform.parent = BeltLine;
                 AssemblyModules[i].Transform.localPosition = LineStartPosition + new Vector3(m_ModuleSize * i, 0f, 0f);
                 AssemblyModules[i].gameObject.name = "Tile_" + i.ToString();

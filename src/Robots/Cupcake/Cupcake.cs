@@ -172,7 +172,7 @@ namespace Robots.Cupcake
         }
 
         private float DestroyCupcakeTapDelay { get { return m_DestroyCupcakeTapDelay; } }
-        private float OnTapTimeSignature { get; set; }
+        private float TouchBeginTime { get; set; }
 
         private Color CurrentCupcakeColor
         {
@@ -453,7 +453,7 @@ namespace Robots.Cupcake
                 SmashProbabilityAdded += 0.2f;
             }
 
-            OnTapTimeSignature = Time.time;
+            TouchBeginTime = Time.time;
         }
 
         protected override void OnUserTouchEnd()
@@ -672,8 +672,7 @@ namespace Robots.Cupcake
             Vector3 boundsSize = new Vector3(TouchArea.Bounds.size.x, size * Frost.VerticalTouchAreaSize + 0.5f, TouchArea.Bounds.size.z);
             // Centers the bounds half their height above the cupcake so the touch area extends
             // upward from its base.
-            Bounds newTouchAreaBounds = new Bounds(new Vector3(0f, boundsSize.y / 2, 0f), boundsSize);
-            TouchArea.Bounds = newTouchAreaBounds;
+            TouchArea.Bounds = new Bounds(new Vector3(0f, boundsSize.y / 2, 0f), boundsSize);
         }
 
         public void EnableSmashable()

@@ -14,21 +14,21 @@ namespace Robots.Cupcake
         {
             get
             {
-                if (m_SprickleStickPositions == null)
+                if (m_SprinkleStickPositions == null)
                 {
-                    m_SprickleStickPositions = new List<Transform>();
+                    m_SprinkleStickPositions = new List<Transform>();
                     // Includes inactive children, so positions under disabled objects are still
                     // collected. Built once and cached.
-                    Find_SprinkleStickPosition[] arr =
+                    Find_SprinkleStickPosition[] stickPositions =
                         SprinkleStickPositionManualSet
                         .GetComponentsInChildren<Find_SprinkleStickPosition>(
                             true);
-                    foreach (Find_SprinkleStickPosition p in arr)
+                    foreach (Find_SprinkleStickPosition stickPosition in stickPositions)
                     {
-                        m_SprickleStickPositions.Add(p.Transform);
+                        m_SprinkleStickPositions.Add(stickPosition.Transform);
                     }
                 }
-                return m_SprickleStickPositions;
+                return m_SprinkleStickPositions;
             }
         }
 

@@ -99,7 +99,7 @@ namespace Robots.Cupcake
 
             // Weird variations are the last entries of the variation list. Example: 10 variations
             // with 3 weird gives normal indices 0..6 and weird candidates from 7.
-            int normalCupcakeIndex = cupcake.CupcakeVariationsAmount - cupcake.AmountOfWierdCupcakePossibilitiesAmount;
+            int firstWeirdCupcakeIndex = cupcake.CupcakeVariationsAmount - cupcake.AmountOfWierdCupcakePossibilitiesAmount;
             int lastCupcakeIndex = cupcake.CupcakeVariationsAmount - 1;
             // Weird cupcakes are only rolled once at least TryWierdCupcakeCount cupcakes were
             // added since the last weird one; a success resets the counter.
@@ -108,12 +108,12 @@ namespace Robots.Cupcake
                 AddedCupcakesAmount = 0;
                 // The int overload of Random.Range excludes its maximum, so one past
                 // lastCupcakeIndex is passed to let the last weird variation be picked too.
-                cupcake.InitializeCupcake(conveyerBeltModule, UnityEngine.Random.Range(normalCupcakeIndex, lastCupcakeIndex + 1));
+                cupcake.InitializeCupcake(conveyerBeltModule, UnityEngine.Random.Range(firstWeirdCupcakeIndex, lastCupcakeIndex + 1));
                 this.RobotFaceReactionManager.React_NewWierdCupcake(cupcake.Transform);
             }
             else
             {
-                cupcake.InitializeCupcake(conveyerBeltModule, UnityEngine.Random.Range(0, normalCupcakeIndex));
+                cupcake.InitializeCupcake(conveyerBeltModule, UnityEngine.Random.Range(0, firstWeirdCupcakeIndex));
                 this.RobotFaceReactionManager.React_NewCupcake(cupcake.Transform);
             }
             

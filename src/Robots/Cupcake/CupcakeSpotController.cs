@@ -166,8 +166,7 @@ namespace Robots.Cupcake
 
             yield return StartCoroutine(TransitionOut());
 
-			// Deactivates the sequencer trigger objects, which are the ones this method walks.
-			SetGameObjectActiveToFalseToAllTransitionObjects();
+			DeactivateAllSequencerTriggerObjects();
 
 			// The leave reaction runs once the scene is out, then the reaction is released.
 			RobotFaceReactionManager.React_LeaveActivity(RootGameObject.transform);
@@ -247,7 +246,7 @@ namespace Robots.Cupcake
 			}
 		}
 
-		void SetGameObjectActiveToFalseToAllTransitionObjects()
+		void DeactivateAllSequencerTriggerObjects()
 		{
 			foreach (var trig in SequencerTriggers) 
 			{

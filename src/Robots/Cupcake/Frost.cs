@@ -54,7 +54,7 @@ namespace Robots.Cupcake
         private MeshAnimatorMultiplexer m_FrostMultiplexer;
 
         [System.NonSerialized]
-        private MeshRenderer[] m_Meshes;
+        private MeshRenderer[] m_Renderers;
 
         [System.NonSerialized]
         private VerticalSquishEffect m_VerticalSquishEffect;
@@ -69,7 +69,7 @@ namespace Robots.Cupcake
         private static int m_LastColorUsedIndex;
 
         [System.NonSerialized]
-        protected List<Transform> m_SprickleStickPositions;
+        protected List<Transform> m_SprinkleStickPositions;
 
         [System.NonSerialized]
         private ParticleEmitterManager m_ParticleEmitterManager;
@@ -190,12 +190,12 @@ namespace Robots.Cupcake
             }
         }
 
-        private MeshRenderer[] Meshes
+        private MeshRenderer[] Renderers
         {
             get {
-                m_Meshes = m_Meshes ??
+                m_Renderers = m_Renderers ??
                     GetComponentsInChildren<MeshRenderer>(true);
-                return m_Meshes;
+                return m_Renderers;
             }
         }
 
@@ -269,18 +269,18 @@ namespace Robots.Cupcake
         {
             get
             {
-                if (m_SprickleStickPositions == null)
+                if (m_SprinkleStickPositions == null)
                 {
-                    m_SprickleStickPositions = new List<Transform>();
-                    Find_SprinkleStickPosition[] arr =
+                    m_SprinkleStickPositions = new List<Transform>();
+                    Find_SprinkleStickPosition[] stickPositions =
                         GetComponentsInChildren<Find_SprinkleStickPosition>(
                             true);
-                    foreach (Find_SprinkleStickPosition p in arr)
+                    foreach (Find_SprinkleStickPosition stickPosition in stickPositions)
                     {
-                        m_SprickleStickPositions.Add(p.Transform);
+                        m_SprinkleStickPositions.Add(stickPosition.Transform);
                     }
                 }
-                return m_SprickleStickPositions;
+                return m_SprinkleStickPositions;
             }
         }
 
@@ -454,7 +454,7 @@ namespace Robots.Cupcake
                 {
                     Transform.localScale = Vector3.Lerp(
                         Transform.localScale,
-                        new Vector3(1, 1, 1),
+                        Vector3.one,
                         Time.deltaTime * 10f);
                 }
 
@@ -524,7 +524,7 @@ namespace Robots.Cupcake
                         FrostMultiplexer.Play(
                             FrostMultiplexer.GetAnimator("Splat"));
                         Velocity = Vector3.zero;
-                        BlobTransform.localScale = new Vector3(1, 1, 1);
+                        BlobTransform.localScale = Vector3.one;
                         RepoolFrost();
                         yield return null;
                     }
@@ -594,11 +594,11 @@ namespace Robots.Cupcake
             {
                 Vector3 targetPos =
                     PreviousFrost.Transform.position + StickedOffset;
-                Vector3 finalPos =
+                Vector3 toTarget =
                     targetPos - Transform.position;
 
                 // Moves a share of the gap to the target each call; higher inertia means less lag.
-                Transform.position += finalPos * Inertia;
+                Transform.position += toTarget * Inertia;
 
                 if (Transform.position.y < targetPos.y)
                 {
@@ -659,7 +659,7 @@ namespace Robots.Cupcake
             Color color = FrostColors[LastColorUsedIndex];
             LastColorUsedIndex++;
 
-            foreach(MeshRenderer m in Meshes)
+            foreach(MeshRenderer m in Renderers)
             {
                 m.material.SetColor("_Color", color);
             }
@@ -825,7 +825,7 @@ namespace Robots.Cupcake
             Collider.enabled = false;
             Velocity = RandomUpVelocity;
             SquishEffect.Detach();
-            BlobTransform.localScale = new Vector3(1, 1, 1);
+            BlobTransform.localScale = Vector3.one;
             DeactivateStickiness();
             UnstickToWorldSprinkles();
             ResetAvailableSprinklePosition();

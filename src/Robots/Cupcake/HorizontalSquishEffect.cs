@@ -16,7 +16,7 @@ namespace Robots.Cupcake
 
         [Range(0.01f, 1.0f)]
         [SerializeField]
-        float m_ForceStregth = 0.05f;
+        float m_ForceStrength = 0.05f;
 
 
         [Range(0.01f, 0.95f)]
@@ -86,13 +86,13 @@ namespace Robots.Cupcake
             // Damping 0.3 keeps 70% of velocity each frame before the pull toward TargetValue is
             // added.
             Velocity *= (1.0f - m_Damping);
-            Velocity += m_ForceStregth * (TargetValue - CurrentValue);
+            Velocity += m_ForceStrength * (TargetValue - CurrentValue);
             CurrentValue += Velocity;
 
-            float x = CurrentValue;
-            float y = 1.0f / CurrentValue;
+            float scaleY = CurrentValue;
+            float scaleX = 1.0f / CurrentValue;
 
-            Transform.localScale = new Vector3(y, x, 1.0f);
+            Transform.localScale = new Vector3(scaleX, scaleY, 1.0f);
         }
 
         /// <summary>

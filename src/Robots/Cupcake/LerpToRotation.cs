@@ -11,7 +11,7 @@ namespace Robots.Cupcake
 		private Transform m_Transform;
 		
 		[UnityEngine.SerializeField]
-		private Vector3 m_RotateToVector = new Vector3(0,1,0);
+		private Vector3 m_RotateToVector = Vector3.up;
 		[UnityEngine.SerializeField]
 		private float m_Ease = 5;
 

@@ -203,9 +203,9 @@ namespace Robots.Cupcake {
 			get {
 				if (m_WhenIdleLookAtObjectTransforms == null) {
 					m_WhenIdleLookAtObjectTransforms = new List<Transform>();
-					var arr = GetComponentsInChildren<Find_RoboRandomLookAtTransform>(true);
-					for (int i = 0; i < arr.Length; i++) {
-						m_WhenIdleLookAtObjectTransforms.Add(arr[i].transform);
+					var lookAtMarkers = GetComponentsInChildren<Find_RoboRandomLookAtTransform>(true);
+					for (int i = 0; i < lookAtMarkers.Length; i++) {
+						m_WhenIdleLookAtObjectTransforms.Add(lookAtMarkers[i].transform);
 					}
 				}
 				return m_WhenIdleLookAtObjectTransforms;
@@ -563,8 +563,8 @@ namespace Robots.Cupcake {
 		/// postponing idle behaviour.
 		/// </summary>
 		void SetExpression(FaceExpressionType[] fetArray, bool force = false) {
-			float currTime = Time.time - LastTime;
-			if (currTime < EmotionDelay) {
+			float timeSinceLastTime = Time.time - LastTime;
+			if (timeSinceLastTime < EmotionDelay) {
 				enabled = false;
 				if (WaitToEnterIdleRef != null) {
 					StopCoroutine(WaitToEnterIdleRef);

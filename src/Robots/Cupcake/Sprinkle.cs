@@ -20,7 +20,7 @@ namespace Robots.Cupcake
 		private Vector3 m_Velocity;
 
 		[System.NonSerialized]
-		private MeshRenderer m_Mesh;
+		private MeshRenderer m_MeshRenderer;
 		[System.NonSerialized]
 		private MeshFilter m_MeshFilter;
 		[System.NonSerialized]
@@ -62,11 +62,11 @@ namespace Robots.Cupcake
 			set { m_MaximumFallSpeed = value; }
 		}
 
-		public MeshRenderer Mesh
+		public MeshRenderer MeshRenderer
 		{
 			get
 			{
-				return m_Mesh = m_Mesh ?? GetComponent<MeshRenderer>();
+				return m_MeshRenderer = m_MeshRenderer ?? GetComponent<MeshRenderer>();
 			}
 		}
 		public Color[] Colors
@@ -159,7 +159,7 @@ namespace Robots.Cupcake
 			MaximumFallSpeed = new UnityEngine.Vector3(0,UnityEngine.Random.Range(-0.03f,-0.07f),0);
 
 			// Colors and Meshes must not be empty or this indexing throws.
-			Mesh.material.SetColor("_Color", Colors[UnityEngine.Random.Range(0, Colors.Length)]);
+			MeshRenderer.material.SetColor("_Color", Colors[UnityEngine.Random.Range(0, Colors.Length)]);
 			MeshFilter.mesh = Meshes[UnityEngine.Random.Range(0, Meshes.Length)];
 
 			IsSticky = true;
@@ -171,7 +171,7 @@ namespace Robots.Cupcake
 		public void OnRepool(IComponentPool pool)
 		{
 			gameObject.SetActive(false);
-			Transform.localScale = new UnityEngine.Vector3(1,1,1);
+			Transform.localScale = UnityEngine.Vector3.one;
 			this.enabled = false;
 		}
 
@@ -214,7 +214,7 @@ namespace Robots.Cupcake
 			this.enabled = true;
 			this.Velocity = RandomUpVelocity;
 			Transform.parent = SpotController.Transform;
-			Transform.localScale = new UnityEngine.Vector3(1,1,1);
+			Transform.localScale = UnityEngine.Vector3.one;
 		}
 
 		private void RepoolSprinkle()

@@ -15,7 +15,7 @@ namespace Robots.Cupcake
 
         [Range(0.01f, 1.0f)]
         [SerializeField]
-        float m_ForceStregth = 0.05f;
+        float m_ForceStrength = 0.05f;
 
 
         [Range(0.01f, 0.95f)]
@@ -83,7 +83,7 @@ namespace Robots.Cupcake
         {
             // Damping 0.3 keeps 70% of velocity per frame before the pull toward TargetValue.
             Velocity *= (1.0f - m_Damping);
-            Velocity += m_ForceStregth * (TargetValue - CurrentValue);
+            Velocity += m_ForceStrength * (TargetValue - CurrentValue);
             CurrentValue += Velocity;
 
             float x = CurrentValue;

@@ -68,7 +68,7 @@ namespace Robots.Cupcake
 			for(float i = 0; i < WobbleDuration; i += Time.deltaTime)
 			{
 				// Strength falls linearly, from full at the start to zero at WobbleDuration.
-				float currentWobbleAmount = WobbleAmount - (((float)i)/WobbleDuration)*WobbleAmount;
+				float currentWobbleAmount = WobbleAmount - (i/WobbleDuration)*WobbleAmount;
 				time += Time.deltaTime;
 				// Frequency 3 makes three full sways over the duration; StartLeft flips the first
 				// direction.

@@ -25,7 +25,7 @@ namespace Robots.MusicActivity
 		[NonSerialized] Transform m_Transform;
 		[NonSerialized] RobotFaceReactionManager m_RobotFaceReactionManager;
 		[NonSerialized] MusicNoteEmitterManager m_MusicNoteEmitterManager;
-		[NonSerialized] System.Collections.Generic.List<Transform> m_ShootOutMusicalNoteTransfroms;
+		[NonSerialized] System.Collections.Generic.List<Transform> m_ShootOutMusicalNoteTransforms;
 		#endregion
 
 		#region Accessors
@@ -71,33 +71,33 @@ namespace Robots.MusicActivity
 				return m_MusicNoteEmitterManager;
 			}
 		}
-		Transform ShootOutMusicalNoteTransfrom
+		Transform ShootOutMusicalNoteTransform
 		{
 			get 
 			{
 				// Range with int bounds excludes the upper one, so any child finder can be picked;
 				// with no Find_MusicInstrumentShootVector children the list is empty and this
 				// indexing throws.
-				return ShootOutMusicalNoteTransfroms[UnityEngine.Random.Range(0, ShootOutMusicalNoteTransfroms.Count)];
+				return ShootOutMusicalNoteTransforms[UnityEngine.Random.Range(0, ShootOutMusicalNoteTransforms.Count)];
 			}
 		}
-		System.Collections.Generic.List<Transform> ShootOutMusicalNoteTransfroms
+		System.Collections.Generic.List<Transform> ShootOutMusicalNoteTransforms
 		{
 			get
 			{
 				// The list is filled once on first use, so shoot points added later are never
 				// picked up.
-				if(m_ShootOutMusicalNoteTransfroms == null)
+				if(m_ShootOutMusicalNoteTransforms == null)
 				{
-					m_ShootOutMusicalNoteTransfroms = new System.Collections.Generic.List<Transform>();
+					m_ShootOutMusicalNoteTransforms = new System.Collections.Generic.List<Transform>();
 
 					Find_MusicInstrumentShootVector [] finders = GetComponentsInChildren<Find_MusicInstrumentShootVector>();
 					foreach(Find_MusicInstrumentShootVector finder in finders)
 					{
-						m_ShootOutMusicalNoteTransfroms.Add(finder.Transform);
+						m_ShootOutMusicalNoteTransforms.Add(finder.Transform);
 					}
 				}
-				return m_ShootOutMusicalNoteTransfroms;
+				return m_ShootOutMusicalNoteTransforms;
 			}
 		}
 		#endregion
@@ -120,7 +120,7 @@ namespace Robots.MusicActivity
 		{
 			// One shoot point is picked at random for the position, up and right. The direction is
 			// up plus a sideways tilt in [-1, 1] times right plus a small random jitter.
-			Transform shootOut = ShootOutMusicalNoteTransfrom;
+			Transform shootOut = ShootOutMusicalNoteTransform;
 			MusicNoteEmitterManager.EmitMusicNote(shootOut.position, shootOut.up + shootOut.right * UnityEngine.Random.Range(-1f, 1f) + UnityEngine.Random.onUnitSphere * 0.1f);
 		}
 

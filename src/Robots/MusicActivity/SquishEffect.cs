@@ -24,7 +24,7 @@ namespace Robots.MusicActivity
 
         [Range(0.01f, 1.0f)]
         [SerializeField]
-        float m_ForceStregth = 0.05f;
+        float m_ForceStrength = 0.05f;
 
 
         [Range(0.01f, 0.95f)]
@@ -137,21 +137,21 @@ namespace Robots.MusicActivity
             // Damping 0.3 keeps 70% of velocity per frame; the pull is strength times the distance
             // to TargetValue.
             Velocity *= (1.0f - m_Damping);
-            Velocity += m_ForceStregth * (TargetValue - CurrentValue);
+            Velocity += m_ForceStrength * (TargetValue - CurrentValue);
             CurrentValue += Velocity;
 
-            float x = CurrentValue;
-            float y = 1.0f / CurrentValue;
+            float stretch = CurrentValue;
+            float squash = 1.0f / CurrentValue;
 
             // Axis x stretches x by the value and squashes y by its inverse; any other axis does
             // the reverse.
             if (SquishAxis.Equals(SquishAxis.x))
             {
-                Transform.localScale = new Vector3(x, y, 1.0f);
+                Transform.localScale = new Vector3(stretch, squash, 1.0f);
             }
             else
             {
-                Transform.localScale = new Vector3(y, x, 1.0f);
+                Transform.localScale = new Vector3(squash, stretch, 1.0f);
             }
         }
 
