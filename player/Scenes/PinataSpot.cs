@@ -133,7 +133,7 @@ namespace Player
             GameObject trigger = Build.Object("Trigger", go.transform);
             PinataSequencerTrigger pinataTrigger = trigger.AddComponent<PinataSequencerTrigger>();
             // A limb's hit does its speed (units a frame) over this in damage: an arm's swing at 0.18 takes 18 of its 100.
-            Build.Set(pinataTrigger, "m_DamagePerUnitSpeed", 0.01f);
+            Build.Set(pinataTrigger, "m_SpeedPerDamagePoint", 0.01f);
             Build.Area(trigger, new Vector2(1.3f, 1.3f), TouchPriority);
             Build.Circle(trigger, 0.55f, Vector2.zero);
             Build.Audio(trigger, "Audio_Tap");

@@ -111,15 +111,15 @@ namespace Robots.Pinata
 			
 			m_FlatAirResistance = Random.Range(0.2f, 0.3f);
 			
-			MaterialPropertyBlock m_PropBlock = new MaterialPropertyBlock();
-			m_PropBlock.SetColor("_Color", Colors[Random.Range(0, Colors.Length)]);
+			MaterialPropertyBlock propBlock = new MaterialPropertyBlock();
+			propBlock.SetColor("_Color", Colors[Random.Range(0, Colors.Length)]);
 			// A property block tints this renderer without creating a per-piece material copy.
-			Multiplexer.GetAnimator("Confetti").GetComponentInChildren<MeshRenderer>().SetPropertyBlock(m_PropBlock);
+			Multiplexer.GetAnimator("Confetti").GetComponentInChildren<MeshRenderer>().SetPropertyBlock(propBlock);
 			
 			Multiplexer.Stop(Multiplexer.GetAnimator("Confetti"), Random.Range(0, Multiplexer.GetAnimator("Confetti").Animation.Frames.Length));
 		}
 		
-		public void ShootPinataConfetti(Vector3 position, Vector3 velocity, Color[] color)
+		public void ShootPinataConfetti(Vector3 position, Vector3 velocity, Color[] colors)
 		{
 			Transform.position = position;
 			Velocity = velocity;
@@ -129,9 +129,9 @@ namespace Robots.Pinata
 			
 			m_FlatAirResistance = Random.Range(0.2f, 0.3f);
 			
-			MaterialPropertyBlock m_PropBlock = new MaterialPropertyBlock();
-			m_PropBlock.SetColor("_Color", color[Random.Range(0, color.Length)]);
-			Multiplexer.GetAnimator("PinataConfetti").GetComponentInChildren<MeshRenderer>().SetPropertyBlock(m_PropBlock);
+			MaterialPropertyBlock propBlock = new MaterialPropertyBlock();
+			propBlock.SetColor("_Color", colors[Random.Range(0, colors.Length)]);
+			Multiplexer.GetAnimator("PinataConfetti").GetComponentInChildren<MeshRenderer>().SetPropertyBlock(propBlock);
 			
 			// The upper bound is Length - 1 and int Random.Range excludes it, so the last frame is
 			// never picked here.

@@ -92,7 +92,7 @@ namespace Robots.Pinata
 			TimeLastConfettiExplosion = Time.time;
 		}
 		
-		public void ShootConfettiPinataHit(Vector3 from, Color[] color, int amount)
+		public void ShootConfettiPinataHit(Vector3 from, Color[] colors, int amount)
 		{
 			for (int i = 0; i < amount; i++)
 			{
@@ -102,7 +102,7 @@ namespace Robots.Pinata
 					                             	new Vector3(Random.Range(m_ShootForceMin.x, m_ShootForceMax.x),
 					                            	           	Random.Range(m_ShootForceMin.y, -m_ShootForceMin.y),
 					                            	           	0),
-					                             	color);
+					                             	colors);
 			}
 		}
 	}

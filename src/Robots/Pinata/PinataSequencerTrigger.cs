@@ -100,12 +100,12 @@ namespace Robots.Pinata
         Vector3 CurrentDragVelocity { get; set; }
 
         /// <summary>
-        /// Despite the name, damage is speed divided by this value, so smaller values give more
-        /// damage per hit.
+        /// Speed that deals one point of damage: damage is speed divided by this value, so smaller
+        /// values give more damage per hit.
         /// </summary>
         [SerializeField]
-        float m_DamagePerUnitSpeed = 0.03f;
-        float DamagePerUnitSpeed { get { return m_DamagePerUnitSpeed; } }
+        float m_SpeedPerDamagePoint = 0.03f;
+        float SpeedPerDamagePoint { get { return m_SpeedPerDamagePoint; } }
 
         [SerializeField]
         float m_TapHoldPinataHitInterval = 0.7f;
@@ -184,7 +184,7 @@ namespace Robots.Pinata
                         PinataPhysics.AddForce(limb.Mover.EndVelocity * HitForceMultiplier);
                         RobotFaceReactionManager.React_PinataHit(Transform);
                         // Example: end speed 0.6 with the default 0.03 gives 20 damage.
-                        Pinata.DamagePinata(limb.Mover.EndVelocity.magnitude / DamagePerUnitSpeed);
+                        Pinata.DamagePinata(limb.Mover.EndVelocity.magnitude / SpeedPerDamagePoint);
                 }
 
                 protected override void OnRobotTouchEnd(Robots.Robot.RoboLimb limb)

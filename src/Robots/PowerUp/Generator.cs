@@ -280,9 +280,8 @@ namespace Robots.PowerUp {
         float CalculateTouchAngle(Touch touch)
         {
                 Vector2 touchPoint = TouchArea.Camera.ScreenToWorldPoint(touch.Position);
-                Vector2 localPoint = touchPoint - (Vector2)Crank.Position;
-                float touchAngle = MathUtil.SignedAngle(Vector2.right, localPoint);
-                return touchAngle; 
+                Vector2 localPoint = touchPoint - Crank.Position;
+                return MathUtil.SignedAngle(Vector2.right, localPoint);
         }
 
         void UpdateFlywheel()

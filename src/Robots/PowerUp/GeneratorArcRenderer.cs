@@ -193,8 +193,7 @@ namespace Robots.PowerUp {
                 {
                         // Example: 10 segments give 22 vertices, and the last triangles use index
                         // 12, within range.
-                        int totalPoints = 2 * (segments + 1);
-                        return totalPoints;
+                        return 2 * (segments + 1);
                 }
                 #endregion
         }

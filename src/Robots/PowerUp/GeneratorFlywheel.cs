@@ -70,8 +70,7 @@ namespace Robots.PowerUp
 			// The sign is dropped so spinning either way charges. At half of
 			// FullPowerRotationVelocity, eased power is 0.5; at or above full it is 1.
 			float ratio = Mathf.Abs(RotationVelocity / FullPowerRotationVelocity);
-			float amount = CalterelEasing.Sine.EaseInOut(0f, 1f, Mathf.Clamp01(ratio));
-			return amount;
+			return CalterelEasing.Sine.EaseInOut(0f, 1f, Mathf.Clamp01(ratio));
 		}
 
 		#endregion Methods 

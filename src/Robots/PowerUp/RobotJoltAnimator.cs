@@ -63,11 +63,11 @@ namespace Robots.PowerUp
 
 		Vector2 RandomJoltPosition(RoboPuppet robot)
 		{
-			Vector2 a = robot.Torso.Shape.Bounds.center;
-			Vector2 v = Quaternion.AngleAxis(360f * Random.value, Vector3.forward) * Vector2.right;
+			Vector2 center = robot.Torso.Shape.Bounds.center;
+			Vector2 direction = Quaternion.AngleAxis(360f * Random.value, Vector3.forward) * Vector2.right;
 			// Random.Range with floats is inclusive, so the jolt can land exactly at the rim.
-			float r = Random.Range(0, JoltRadiusRange);
-			return a + r * v;
+			float radius = Random.Range(0, JoltRadiusRange);
+			return center + radius * direction;
 		}
 
 		public override void ApplyUpdate(RoboPuppet robot, Generator generator)
